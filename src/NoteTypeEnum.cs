@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public enum NoteTypeEnum {Single, HoldStart, HoldCenter ,HoldEnd ,FlickRight, FlickLeft, Slide, None};

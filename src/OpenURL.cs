@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class OpenURL : MonoBehaviour
+{
+	public void Link(string url)
+	{
+		Application.OpenURL(url);
+	}
+}

@@ -1,0 +1,61 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Org_ResourceManager : MonoBehaviour {
+
+	[SerializeField]
+	private PATH_DATA m_path_data;
+	[SerializeField]
+	private OrgListController m_orgListControler;
+
+	public Sprite[] cache_frame_rearity;					//背景
+	public Sprite[] cache_frame_bg;							//背景
+	public Dictionary<string,Sprite> cache_otogami_thum = new Dictionary<string, Sprite>();		//おとがみサムネ画像	Dictionary<おとがみ番号,Sprite>
+
+	public Dictionary<string,API_MyList_info> my_otogami_list = new Dictionary<string, API_MyList_info>();		//所持おとがみ情報
+
+
+	/// <summary>
+	/// リスト取得後素材キャッシュ
+	/// </summary>
+	/// <param name="list">List.</param>
+	public IEnumerator SetMyOtogamiList(API_MyList list){				//所持おとがみ取得
+
+		foreach(API_MyList_info info in list.mylist){				//辞書データに変換
+			my_otogami_list.AddIfNotExists (info.monster_id, info);
+		}
+
+		Coroutine coroutine = StartCoroutine (CacheTexture ());		//キャッシュ
+		yield return coroutine;
+		yield return 0;
+
+	}
+
+
+
+	/// <summary>
+	/// おとがみの画像をキャッシュ
+	/// </summary>
+	public IEnumerator CacheTexture(){											
+
+		foreach (API_MyList_info info in my_otogami_list.Values) {
+
+			string otogami_no = info.monster_number;
+			if (!cache_otogami_thum.ContainsKey (otogami_no)) {
+				Debug.Log ("キャッシュ:" + otogami_no);
+				Sprite temp = Resources.Load<Sprite> (m_path_data.Tex_Otogami_Thum + otogami_no);
+				cache_otogami_thum.Add (otogami_no, temp);
+			}
+
+		}
+
+
+		cache_frame_rearity = Resources.LoadAll<Sprite> (m_path_data.Tex_Frame_Rearity);
+		cache_frame_bg = Resources.LoadAll<Sprite> (m_path_data.Tex_Frame_Attribution);
+
+
+		yield return 0;
+	}
+
+}

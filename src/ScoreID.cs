@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ScoreID : MonoBehaviour {
+
+	public string score_id;
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// ビューを切り替えるスクリプト
+/// </summary>
+public class Story_swich_view : MonoBehaviour {
+
+    public SlideInMenu _Chapter_view;
+    bool show_menu = true;
+
+    public void Onclick(GameObject obj)
+    {
+        SlideInMenu view = obj.GetComponent<SlideInMenu>();
+
+        if (show_menu)
+        {
+            StartCoroutine(open(view));
+            show_menu = false;
+        }
+        else
+        {
+            StartCoroutine(close(view));
+            show_menu = true;
+        }
+
+    }
+    IEnumerator open(SlideInMenu view)
+    {
+        _Chapter_view.SlideIn();
+        yield return new WaitForSeconds(0.4f);
+        view.SlideIn();
+        yield return 0;
+    }
+
+    IEnumerator close(SlideInMenu view)
+    {
+        view.SlideOut();
+        yield return new WaitForSeconds(0.3f);
+        _Chapter_view.SlideOut();
+        yield return 0;
+    }
+}
