@@ -17,7 +17,6 @@ namespace UnityEngine
         public float length { get; private set; }
         public int frequency { get; private set; }
         public int channels { get; private set; }
-        public int samples { get { return (int)(length * frequency); } }
         AudioClip() { }
         internal AudioClip(string name, float length, int frequency = 44100, int channels = 1)
         {
@@ -31,7 +30,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop, mute;
+        public bool loop;
         float vol = 1f, startedAt, offset, oneShotEnd;
         bool playing;
         static float Now { get { return Time.unscaledTime; } }

@@ -61,7 +61,7 @@ namespace UnityEngine
             switch (Path.GetExtension(file).ToLowerInvariant())
             {
                 case ".png": case ".jpg": case ".jpeg": asset = new Sprite(name); break;
-                case ".wav": asset = Wav(file, name); break;
+                case ".wav": asset = Wav(File.ReadAllBytes(file), name); break;
                 case ".meta": return null;
                 default: asset = new TextAsset { bytes = File.ReadAllBytes(file) }; break;
             }
@@ -70,9 +70,8 @@ namespace UnityEngine
         }
 
         // The clip's length from the WAV header: data bytes / (rate * channels * bytes per sample).
-        static AudioClip Wav(string file, string name)
+        internal static AudioClip Wav(byte[] b, string name)
         {
-            var b = File.ReadAllBytes(file);
             int channels = 1, rate = 44100, bits = 16, data = 0;
             for (int i = 12; i + 8 <= b.Length;)
             {

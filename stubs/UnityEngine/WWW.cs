@@ -36,6 +36,11 @@ namespace UnityEngine
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
+            if (url.StartsWith("file://"))
+            {
+                task = Task.Run(() => { try { body = System.IO.File.ReadAllBytes(url.Substring(7)); } catch (Exception e) { error = e.Message; } });
+                return;
+            }
             var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, Target(url));
             if (postData != null)
             {
@@ -73,6 +78,11 @@ namespace UnityEngine
                 }
             }
             catch (Exception e) { error = e.Message; }
+        }
+
+        public AudioClip GetAudioClip(bool threeD, bool stream, AudioType type)
+        {
+            return Resources.Wav(body, System.IO.Path.GetFileNameWithoutExtension(url));
         }
 
         public void Dispose() { }

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The host's part for the tests: a fresh engine, data folder and shared assets per test, the stand-in
+/// server started once, and Make/Wire, which fill a component's unset inspector fields as a scene would.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    static readonly Lazy<string> server = new Lazy<string>(StartServer);
+    static readonly Dictionary<Type, ScriptableObject> assets = new Dictionary<Type, ScriptableObject>();
+    static readonly List<GameObject> pending = new List<GameObject>();
+    protected readonly string dataDir;
+
+    protected GameTest(bool withServer = true)
+    {
+        Host.ResetAll();
+        assets.Clear();
+        pending.Clear();
+        dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dataDir);
+        Environment.SetEnvironmentVariable("GAME_DATA", dataDir);
+        if (withServer) Environment.SetEnvironmentVariable("GAME_SERVER", server.Value);
+        Application.openedURLs.Clear();
+    }
+
+    public void Dispose()
+    {
+        Host.ResetAll();
+        try { Directory.Delete(dataDir, true); } catch (IOException) { }
+    }
+
+    static string StartServer()
+    {
+        var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + "\" 0")
+        { RedirectStandardOutput = true, UseShellExecute = false };
+        var p = Process.Start(psi);
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { p.Kill(); } catch (InvalidOperationException) { } };
+        for (string line; (line = p.StandardOutput.ReadLine()) != null;)
+            if (line.Contains("http://")) return line.Substring(line.IndexOf("http://")).Trim().TrimEnd('/');
+        throw new InvalidOperationException("the stand-in game server did not start");
+    }
+
+    /// <summary>The one asset of a ScriptableObject type that every component of this test shares.</summary>
+    public static T Asset<T>() where T : ScriptableObject { return (T)Asset(typeof(T)); }
+    static ScriptableObject Asset(Type t)
+    {
+        if (!assets.TryGetValue(t, out var a))
+        {
+            assets[t] = a = ScriptableObject.CreateInstance(t);
+            Serialize(a);
+            if (a is Score_DATA s) { s.My_Decision_Count = new int[5]; s.Enemy_Decision_Count = new int[5]; }
+        }
+        return a;
+    }
+
+    /// <summary>A component on a new object, its inspector fields filled; it wakes at Activate().</summary>
+    public static T Make<T>(string name = null, Component parent = null) where T : Component
+    {
+        var go = new GameObject(name ?? typeof(T).Name);
+        go.SetActive(false);
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        pending.Add(go);
+        var c = go.AddComponent<T>();
+        Wire(c);
+        return c;
+    }
+
+    /// <summary>Wakes what Make and Wire made, in the order they were made (Awake, OnEnable; Start on the next frame).</summary>
+    public static void Activate()
+    {
+        var list = pending.ToList();
+        pending.Clear();
+        foreach (var go in list) go.SetActive(true);
+    }
+
+    /// <summary>
+    /// Fills a component's unset serialized fields: assets shared, the game's own behaviours one per type,
+    /// engine components and GameObjects as fresh children; strings, arrays and lists empty as Unity leaves them.
+    /// </summary>
+    public static T Wire<T>(T c) where T : Component
+    {
+        for (var t = c.GetType(); t != null && t.Assembly == typeof(Score_DATA).Assembly; t = t.BaseType)
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized) continue;
+                var v = f.GetValue(c);
+                if (v != null && !(v is UnityEngine.Object o && !o)) continue;
+                var ft = f.FieldType;
+                if (typeof(ScriptableObject).IsAssignableFrom(ft)) f.SetValue(c, Asset(ft));
+                else if (ft == typeof(GameObject)) f.SetValue(c, Child(c, f.Name));
+                else if (ft == typeof(Transform) || ft == typeof(RectTransform)) f.SetValue(c, Child(c, f.Name).transform);
+                else if (typeof(MonoBehaviour).IsAssignableFrom(ft) && ft.Assembly == typeof(Score_DATA).Assembly && !ft.IsAbstract)
+                    f.SetValue(c, Shared(ft));
+                else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) f.SetValue(c, Child(c, f.Name).AddComponent(ft));
+                else if (typeof(Component).IsAssignableFrom(ft)) continue;
+                else Serialize(c, f);
+            }
+        return c;
+    }
+
+    static GameObject Child(Component c, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(c.transform, false);
+        return go;
+    }
+
+    static Component Shared(Type t)
+    {
+        var found = pending.Select(g => g.GetComponent(t)).FirstOrDefault(x => x != null)
+            ?? (Component)UnityEngine.Object.FindObjectOfType(t);
+        if (found != null) return found;
+        var go = new GameObject(t.Name);
+        go.SetActive(false);
+        pending.Add(go);
+        return Wire(go.AddComponent(t));
+    }
+
+    static void Serialize(object target)
+    {
+        foreach (var f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && f.GetValue(target) == null) Serialize(target, f);
+    }
+
+    static void Serialize(object target, FieldInfo f)
+    {
+        var ft = f.FieldType;
+        if (ft == typeof(string)) f.SetValue(target, "");
+        else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+        else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+    }
+
+    /// <summary>Runs frames until the condition holds, failing the test when it never does.</summary>
+    public static void RunUntil(Func<bool> done, string what, float wallSeconds = 20f)
+    {
+        Assert.True(Host.RunUntil(done, wallSeconds), "never happened: " + what);
+    }
+}
