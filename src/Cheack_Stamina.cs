@@ -1,9 +1,13 @@
 /*
  * Called by Play_game right after StaminaController.consume_stamina(): starts the play scene when the
- * selected mode costs nothing or the stamina covered the song's cost, otherwise opens the stamina
- * popup (Buy_stage_stamina_PostReqest message 7). The cost is consume_stamina's own table.
+ * selected mode costs nothing (Normal) or the stamina covered the song's cost, otherwise opens the
+ * stamina popup (Buy_stage_stamina_PostReqest message 7). consume_stamina spends only when the
+ * stamina covers the cost, and then lowers it by one each frame, so stamina still going down two
+ * frames later means it was paid (one frame might not be enough, as the order of coroutines within
+ * a frame isn't fixed).
  */
 using UnityEngine;
+using System.Collections;
 
 public class Cheack_Stamina : MonoBehaviour {
 
@@ -12,23 +16,21 @@ public class Cheack_Stamina : MonoBehaviour {
 	public Buy_stage_stamina_PostReqest _Buy_stage_stamina_PostReqest;
 
 	public void cheack_Stamina() {
-
-		int cost = 0;
-		if (_Config._MUSIC_DATA.now_selet_Mode != "Normal") {
-			switch (_Config._MUSIC_DATA.now_select_difficult) {
-			case "EXPERT":
-				cost = 20; break;
-			case "HARD":
-				cost = 10; break;
-			case "NORMAL":
-				cost = 5; break;
-			}
+		if (_Config._MUSIC_DATA.now_selet_Mode == "Normal") {
+			_ChangeScenes.ChangeScene("Main");
+			return;
 		}
+		StartCoroutine(cheack());
+	}
 
-		//払えたときは消費のコルーチンがもう1つ減らしているので、その1を足して比べる
-		if (cost == 0 || _Config._User_DATA.stamina + 1 >= cost) {
+	IEnumerator cheack() {
+		int stamina = _Config._User_DATA.stamina;
+		yield return null;
+		yield return null;
+		if (_Config._User_DATA.stamina < stamina) {
 			_ChangeScenes.ChangeScene("Main");
 		} else {
+			//スタミナが足りない
 			_Buy_stage_stamina_PostReqest.massage_button_onoff(7);
 			_Buy_stage_stamina_PostReqest._Popup.OtherOpen();
 		}

@@ -47,7 +47,7 @@ public class InfiniteScroll : MonoBehaviour {
 		float view = direction == DIRECTION.Vertical ? content.anchoredPosition.y : -content.anchoredPosition.x;
 		int behind = count / 2;
 
-		//後ろに置いていかれたアイテムを先頭へ
+		//後ろに置いていかれた先頭のアイテムを末尾の先へ
 		while (GetPosition(m_itemList[0]) < view - ItemScale * (behind + 0.5f)) {
 			RectTransform item = m_itemList[0];
 			SetPosition(item, GetPosition(m_itemList[count - 1]) + ItemScale);
@@ -55,7 +55,7 @@ public class InfiniteScroll : MonoBehaviour {
 			m_itemList.Add(item);
 			UpdateItem(item);
 		}
-		//先に行きすぎたアイテムを後ろへ
+		//先に行きすぎた末尾のアイテムを先頭の手前へ
 		while (GetPosition(m_itemList[count - 1]) > view + ItemScale * (count - 1 - behind + 0.5f)) {
 			RectTransform item = m_itemList[count - 1];
 			SetPosition(item, GetPosition(m_itemList[0]) - ItemScale);

@@ -76,8 +76,8 @@ public class StoreController : MonoBehaviour
         yield return StartCoroutine(post_coroutine);
         try
         {
+            JsonData json = JsonMapper.ToObject((string)post_coroutine.Current);
             user_data.stone += purchase_num;
-            JsonData json = (JsonData)post_coroutine.Current;
             info.text = "オトダマを購入しました";
             infoView.SetActive(true);
         }

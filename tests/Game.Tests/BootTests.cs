@@ -1,0 +1,159 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using LitJson;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Jobs 1-5: boot, log in / register, first partner, menu, gift box.</summary>
+public class BootTests : GameTest
+{
+    TitleController title;
+    SelectOtogami select;
+    FixedScrollRect scroll;
+    static User_DATA U => Asset<User_DATA>();
+    static string Scene => SceneManager.GetActiveScene().name;
+    static FieldInfo Field(object o, string f) => o.GetType().GetField(f, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+    static T F<T>(object o, string f) => (T)Field(o, f).GetValue(o);
+    static void F(object o, string f, object v) => Field(o, f).SetValue(o, v);
+    static GameObject Child(GameObject parent, string name, params Type[] types)
+    {
+        var go = new GameObject(name, types);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+    GameObject NameView => F<GameObject>(title, "m_nameView");
+    GameObject BonusView => F<GameObject>(title, "m_bonusView");
+    static Text RetryMessage => UnityEngine.Object.FindObjectOfType<Popups>().transform.Find("Background/message").GetComponent<Text>();
+
+    // The Title scene as its scene file holds it: controller, name entry, the partner choice on a
+    // five-page scroll, the bonus row prefab and the retry popup.
+    void TitleScene()
+    {
+        title = Make<TitleController>();
+        var bonus = Host.Prefab("BonusNode");
+        Wire(bonus.AddComponent<NodeBonus>());
+        F(title, "m_bonusNode", bonus);
+        F(title, "item_sprite", Resources.LoadAll<Sprite>(Asset<PATH_DATA>().Tex_Frame_Rearity).Take(3).ToArray());
+        var view = F<GameObject>(title, "m_selectOtogamiView");
+        view.SetActive(false);
+        select = Make<SelectOtogami>("SelectOtogami", view.transform);
+        F(select, "flavor_list", new[] { "f0", "f1", "f2", "f3", "f4" });
+        F(select, "name_list", new[] { "みかん", "うらら", "だいこん", "ろーと", "こぶみどり" });
+        F(select, "otogami_sprite", Enumerable.Range(5, 5).Select(i => Resources.Load<Sprite>(Asset<PATH_DATA>().Tex_Otogami_Icon + i)).ToArray());
+        select.OrgNode = Enumerable.Range(0, 4).Select(i =>
+        {
+            var n = Child(view, "Node" + i);
+            Child(n, "Avater", typeof(Image));
+            Child(n, "frame", typeof(Image));
+            return n;
+        }).ToArray();
+        scroll = select._Otogami_view_Mask;
+        var content = Child(scroll.gameObject, "Content");
+        content.AddComponent<InfiniteScroll>().direction = InfiniteScroll.DIRECTION.Horizontal;
+        for (int i = 0; i < 5; i++) Child(content, "Page" + i);
+        scroll.content = (RectTransform)content.transform;
+        Child(Child(F<Postrequests>(title, "m_postRequests").Retry.gameObject, "Background"), "message", typeof(Text));
+        Activate();
+    }
+
+    // A new player named through the title screen, left at the partner choice.
+    void Register(string name)
+    {
+        TitleScene();
+        RunUntil(() => NameView.activeSelf, "name entry");
+        F<InputField>(title, "m_nameField").text = name;
+        title.prePostChangeName();
+        RunUntil(() => select.isActiveAndEnabled, "partner choice");
+    }
+
+    void Choose(int page)
+    {
+        scroll.map_jump(page);
+        Host.RunSeconds(1.5f);
+        select.Submit();
+    }
+
+    [Fact]
+    public void SplashShowsEachObjectInTurnThenTitle()
+    {
+        GameObject[] splash = null;
+        Host.RegisterScene("Splash", () =>
+        {
+            var s = Make<Splash_Start>();
+            s.Splash = splash = new[] { Child(s.gameObject, "Logo"), Child(s.gameObject, "Studio") };
+            foreach (var o in splash) o.SetActive(false);
+            Activate();
+        });
+        Host.RegisterScene("Title", () => { });
+        Host.LoadScene("Splash");
+        Host.RunFrames(1);
+        Assert.Equal(new[] { true, false }, splash.Select(o => o.activeSelf));
+        Host.RunSeconds(2.4f);
+        Assert.False(splash[1].activeSelf);
+        Host.RunSeconds(0.2f);
+        Assert.True(splash[1].activeSelf);
+        Host.RunSeconds(2.3f);
+        Assert.Equal("Splash", Scene);
+        Host.RunSeconds(0.2f);
+        Assert.Equal("Title", Scene);
+    }
+
+    [Fact]
+    public void TitleRegistersNamesThenLogsTheSavedPlayerIn()
+    {
+        Host.RegisterScene("Menu", () => { });
+        TitleScene();
+        RunUntil(() => NameView.activeSelf, "name entry");
+        string id = U.user_id;
+        Assert.Equal(("", 1000, 60, 10), (U.user_name, U.money, U.stone, U.piece));
+        Assert.Equal((id, U.user_common_key), (PlayerPrefs.GetString("user_id"), PlayerPrefs.GetString("common_key")));
+        Assert.Equal(id, (string)JsonMapper.ToObject(Save_Json.FileLoad("savedata"))["user_id"]);
+        title.prePostChangeName();
+        Host.RunSeconds(1);
+        Assert.True(NameView.activeSelf);
+        Assert.Equal("", RetryMessage.text);
+        F<InputField>(title, "m_nameField").text = "Taro";
+        title.prePostChangeName();
+        RunUntil(() => select.isActiveAndEnabled, "partner choice");
+        Assert.Equal("Taro", U.user_name);
+        Assert.False(NameView.activeSelf);
+        Choose(0);
+        RunUntil(() => Scene == "Menu", "menu");
+
+        U.user_id = U.user_name = U.user_common_key = U.Menu_back_otogami_image = "";
+        U.money = 0;
+        PlayerPrefs.DeleteAll();
+        Host.RegisterScene("Title", TitleScene);
+        Host.LoadScene("Title");
+        RunUntil(() => Scene == "Menu", "menu after login");
+        Assert.Equal((id, "Taro", 1300, "Texture/image/otogami/icon/5"), (U.user_id, U.user_name, U.money, U.Menu_back_otogami_image));
+        Assert.Equal(id, PlayerPrefs.GetString("user_id"));
+    }
+
+    [Fact]
+    public void PartnerChoiceGetsTheCreatureAndLeadsThroughTheBonusToTheMenu()
+    {
+        Host.RegisterScene("Menu", () => { });
+        Register("Taro");
+        Choose(1);
+        Assert.Equal(("f1", "うらら", "ALTO", "6"), (F<Text>(select, "flavor").text, F<Text>(select, "otogami_name").text, select.Otogami_type.text, F<Image>(select, "otogami_image").sprite.name));
+        Assert.Equal(new Color(1f, 64f / 255, 129f / 255), select.Otogami_type.color);
+        Assert.Equal(new[] { 1f, 1.2f, 1f, 1f }, select.OrgNode.Select(n => n.transform.localScale.x));
+        RunUntil(() => BonusView.activeSelf, "login bonus");
+        var rows = F<Transform>(title, "m_bonusContent").GetComponentsInChildren<NodeBonus>();
+        Assert.Equal(new[] { "ログインボーナス オトダマ×5/5/sprite_frame_0", "ログインボーナス 300コイン/300/sprite_frame_1" },
+            rows.Select(r => r.ItemName.text + "/" + r.ItemStock.text + "/" + r.ItemImage.sprite.name));
+        Assert.Equal((65, 1300), (U.stone, U.money));
+        RunUntil(() => Scene == "Menu", "menu");
+        var party = JsonMapper.ToObject(Save_Json.FileLoad("Otogami_Org_" + U.user_id));
+        string mon = (string)party["otogami_list"][0];
+        Assert.Equal("6", (string)party["detail_list"][mon]["monster_number"]);
+        Assert.Equal(new[] { "", "", "", "" }, Enumerable.Range(1, 4).Select(i => party["otogami_list"][i]?.ToString() ?? ""));
+        Assert.Equal(int.Parse(mon), F<int>(title, "partner_id"));
+        var icon = JsonMapper.ToObject(Save_Json.FileLoad("User_icon"));
+        Assert.Equal(("Texture/image/otogami/icon/6", "Texture/image/otogami/thum/6", "sprite_frame_0"), ((string)icon["image"], (string)icon["icon"], (string)icon["frame"]));
+    }
+}

@@ -1,0 +1,453 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Fabric.Twitter;
+using Facebook.Unity;
+using LitJson;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+
+// Jobs 22-27: story, config, account link, serial code, store, web pages.
+public class ConfigTests : GameTest
+{
+    static User_DATA User => Asset<User_DATA>();
+
+    public ConfigTests() { Twitter.LogOut(); FB.LogOut(); }
+
+    static GameObject Obj(string name, Component parent, bool active = true)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        go.SetActive(active);
+        return go;
+    }
+    static T Add<T>(string name, Component parent) where T : Component { return Obj(name, parent).AddComponent<T>(); }
+
+    // A popup as the scene has it: closed (scale 0), its own open/close tweens, Background/message.
+    static Popups Popup(string name)
+    {
+        var p = Make<Popups>(name);
+        p.open = Add<TweenScale>("open", p);
+        p.open.to = Vector3.one;
+        p.open.duration = 0.1f;
+        p.close = Add<TweenScale>("close", p);
+        p.transform.localScale = Vector3.zero;
+        Add<Text>("message", Obj("Background", p).transform);
+        return p;
+    }
+    static string Message(Popups p) { return p.transform.Find("Background/message").GetComponent<Text>().text; }
+
+    // Registers a new player through TitleController (optionally naming it); gives the Retry popup.
+    static Popups Login(string name = null)
+    {
+        var retry = Popup("Retry");
+        var title = Make<TitleController>();
+        Activate();
+        RunUntil(() => User.user_id != "", "log-in");
+        if (name != null)
+        {
+            ((InputField)typeof(TitleController).GetField("m_nameField", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(title)).text = name;
+            title.prePostChangeName();
+            RunUntil(() => User.user_name == name, "name change");
+        }
+        return retry;
+    }
+    static JsonData Saved(string file) { return JsonMapper.ToObject(Save_Json.FileLoad(file)); }
+
+    static Story_lock_onoff Chapters()
+    {
+        var s = Make<Story_lock_onoff>();
+        s.lock_icons = Enumerable.Range(0, 13).Select(i => Obj("lock" + i, s)).ToArray();
+        s.act_Buttons = Enumerable.Range(0, 13).Select(i => Add<Button>("act" + i, s)).ToArray();
+        s.avaters = Enumerable.Range(0, 13).Select(i => Add<Image>("avater" + i, s)).ToArray();
+        foreach (var b in s.act_Buttons) b.enabled = false;
+        foreach (var a in s.avaters) a.color = new Color(0.46f, 0.46f, 0.46f);
+        return s;
+    }
+    static Story_create_node Acts()
+    {
+        var s = Make<Story_create_node>();
+        s.node_act = Host.Prefab("node_act", typeof(bookdata));
+        foreach (var n in new[] { "ActName", "Button", "Image", "Lock" }) Obj(n, s.node_act.transform);
+        s.node_act.transform.Find("ActName").gameObject.AddComponent<Text>();
+        s.node_act.transform.Find("Button").gameObject.AddComponent<Button>();
+        s.node_act.transform.Find("Image").gameObject.AddComponent<Image>();
+        s.node_act.transform.Find("Lock").gameObject.AddComponent<Image>().enabled = false;
+        s._Story_text_set.Story_background.SetActive(false);
+        s._Story_text_set.Story_background_splites = Resources.LoadAll<Sprite>("Texture/image/frame/sprite_frame_bg");
+        return s;
+    }
+    static Transform[] Nodes(Story_create_node s) { return s.parent.transform.Cast<Transform>().ToArray(); }
+
+    [Fact]
+    public void Story_opens_chapters_by_rank_lists_acts_and_shows_an_acts_text()
+    {
+        Login();
+        var chapters = Chapters();
+        var acts = Acts();
+        Activate();
+        Host.RunFrames(2);
+        Assert.False(chapters.lock_icons[0].activeSelf);
+        Assert.True(chapters.act_Buttons[0].enabled);
+        Assert.Equal(Color.white, chapters.avaters[0].color);
+        Assert.True(chapters.lock_icons[1].activeSelf);
+        Assert.False(chapters.act_Buttons[1].enabled);
+        Assert.Equal(1, (int)Saved("Achievement")["Open_Story"][0]["value"]);
+
+        acts.OnClick("1");
+        var nodes = Nodes(acts);
+        Assert.Equal(new[] { "第1幕  森のうたごえ", "第2幕  はじめての楽譜", "第3幕  こだまの約束" }, nodes.Select(n => n.Find("ActName").GetComponent<Text>().text));
+        Assert.False(nodes[1].Find("Lock").GetComponent<Image>().enabled);
+        Assert.True(nodes[2].Find("Lock").GetComponent<Image>().enabled);
+        Assert.False(nodes[2].Find("Button").GetComponent<Button>().enabled);
+
+        nodes[0].Find("Button").GetComponent<Button>().onClick.Invoke();
+        var text = acts._Story_text_set;
+        Assert.Equal("森のうたごえ", acts.Title.text);
+        Assert.True(text.Story_background.activeSelf);
+        Assert.Equal("sprite_frame_bg_1", text.Story_background_image.sprite.name);
+        Assert.StartsWith("森の奥から、小さな歌声が聞こえてきた。", text.Story_text.text);
+
+        acts.OnClick("2");
+        Host.RunFrames(1);
+        Assert.Equal(2, Nodes(acts).Length);
+    }
+
+    [Fact]
+    public void Story_rank_locks_of_chapters_and_acts()
+    {
+        Save_Json.FileWrite("Achievement", Achievement_load_json.MakeFile(new int[3], new int[3], 1, "0", 0));
+        foreach (var (rank, open) in new[] { (5, 1), (6, 2), (61, 12), (62, 13) })
+        {
+            User.rank = rank;
+            var c = Chapters();
+            Activate();
+            Host.RunFrames(1);
+            Assert.Equal(open, c.lock_icons.Count(l => !l.activeSelf));
+            Assert.Equal(open, c.act_Buttons.Count(b => b.enabled));
+            Assert.Equal(open, (int)Saved("Achievement")["Open_Story"][0]["value"]);
+        }
+        var acts = Acts();
+        Activate();
+        Host.RunFrames(1);
+        foreach (var (rank, locked) in new[] { (2, true), (3, false) })
+        {
+            User.rank = rank;
+            acts.OnClick("1");
+            Assert.Equal(locked, Nodes(acts).Last().Find("Lock").GetComponent<Image>().enabled);
+            Host.RunFrames(1);
+        }
+    }
+
+    [Fact]
+    public void Menus_slide_in_and_out_and_the_tab_bar_scroll_resets()
+    {
+        var story = Make<Story_swich_view>();
+        var config = Make<Config_swich_view>();
+        var acts = Make<SlideInMenu>("acts");
+        var buttons = Make<SlideInMenu>("buttons");
+        var reset = Make<Story_scroll_reset>();
+        Activate();
+        Host.RunFrames(1);
+        story.Onclick(acts.gameObject);
+        config.Onclick(buttons.gameObject);
+        Host.RunSeconds(0.2f);
+        Assert.True(story._Chapter_view.transform.localPosition.x < 0);
+        Assert.Equal(0, acts.transform.localPosition.x);
+        Host.RunSeconds(1.5f);
+        Assert.Equal(-2208, acts.transform.localPosition.x);
+        Assert.Equal(-2208, buttons.transform.localPosition.x);
+        story.Onclick(acts.gameObject);
+        Host.RunSeconds(1.5f);
+        Assert.Equal(0, acts.transform.localPosition.x);
+
+        reset.content.localPosition = new Vector3(-500, 0, 0);
+        reset.Onclick();
+        Assert.Equal(Vector3.zero, reset.content.localPosition);
+    }
+
+    [Fact]
+    public void Config_timing_offset_is_saved_and_the_demo_plays_on_it()
+    {
+        var speed = Make<Config_change_speed>();
+        Activate();
+        Host.RunFrames(1);
+        Assert.Equal("0", speed.Timing.text);
+        for (int i = 0; i < 12; i++) speed.OnTimingChanged(1);
+        Assert.Equal("12", speed.Timing.text);
+        Assert.Equal(20, PlayerPrefs.GetInt("timing", 8));
+
+        var demo = Make<Config_timing_demo>();
+        demo.note = Enumerable.Range(0, 4).Select(i => Add<Note>("note" + i, demo).gameObject).ToArray();
+        foreach (var n in demo.note) n.SetActive(false);
+        demo.sound01.clip = Resources.Load<AudioClip>("GameBGM/Otogami_Game_BGM_Inst");
+        demo.timing_obj.SetActive(false);
+        demo.onclick(true);
+        Assert.True(demo.timing_obj.activeSelf);
+        Activate();
+        float start = Time.time, shown = 0;
+        RunUntil(() => { if (shown == 0 && demo.note[0].activeSelf) shown = Time.time - start; return demo.sound01.isPlaying; }, "demo sound");
+        // note speed 5: 10.5 / 5 = 2.1 s to the line; the sound at 4 s + 20 frames
+        Assert.InRange(shown, 4f + 40 / 60f - 2.1f, 4f + 40 / 60f - 2.1f + 0.05f);
+        Assert.InRange(Time.time - start, 4f + 20 / 60f, 4f + 20 / 60f + 0.05f);
+        RunUntil(() => !demo.note[0].activeSelf, "note reset");
+        Assert.Equal(3f, demo.note[0].transform.position.z);
+        Assert.True(demo.note[1].activeSelf);
+    }
+
+    [Fact]
+    public void Config_timing_stays_within_20_frames_either_way()
+    {
+        var speed = Make<Config_change_speed>();
+        Activate();
+        Host.RunFrames(1);
+        for (int i = 0; i < 25; i++) speed.OnTimingChanged(1);
+        Assert.Equal("20", speed.Timing.text);
+        Assert.Equal(28, PlayerPrefs.GetInt("timing", 8));
+        for (int i = 0; i < 50; i++) speed.OnTimingChanged(-1);
+        Assert.Equal("-20", speed.Timing.text);
+        Assert.Equal(-12, PlayerPrefs.GetInt("timing", 8));
+        var again = Make<Config_change_speed>();
+        Activate();
+        Host.RunFrames(1);
+        Assert.Equal("-20", again.Timing.text);
+    }
+
+    [Fact]
+    public void Config_shows_each_help_text()
+    {
+        var explain = Make<Config_explain_set>();
+        var texts = new[] { "note", "otodama", "otogami_org", "partner", "play", "score", "timing", "tune" }
+            .Select(k => { explain.OnSelect(k); return explain.explain_text.text; }).ToList();
+        Assert.Equal(8, texts.Distinct().Count(t => t != ""));
+        Assert.StartsWith("プレイヤーの感覚に合わせて、ノーツを演奏するタイミング", texts[6]);
+    }
+
+    [Fact]
+    public void Config_shows_the_profile_and_hides_the_link_buttons_of_a_logged_in_player()
+    {
+        Login("ハナ");
+        var profile = Make<Config_Profile_set>();
+        profile.Logout_Button.SetActive(false);
+        var start = Make<Config_Start>();
+        Activate();
+        Host.RunSeconds(1.2f);
+        Assert.Equal("ID " + User.user_code, profile.user_code.text);
+        Assert.Matches("^ID [0-9]{9}$", profile.user_code.text);
+        Assert.Equal("ハナ", profile.name.text);
+        Assert.False(profile.Twitter_Button.activeSelf);
+        Assert.False(profile.Facebook_Button.activeSelf);
+        Assert.True(profile.Logout_Button.activeSelf);
+        Assert.True(start.serial_code.activeSelf);
+        Assert.False(start._LoadingAnimation._FadeOut.activeSelf);
+    }
+
+    [Fact]
+    public void Config_hides_the_serial_code_for_data_version_0_and_keeps_link_buttons_before_a_login()
+    {
+        User.data_version = "0.0.0";
+        User.lastlogin = "0";
+        var profile = Make<Config_Profile_set>();
+        var start = Make<Config_Start>();
+        Activate();
+        Host.RunFrames(2);
+        Assert.False(start.serial_code.activeSelf);
+        Assert.True(profile.Twitter_Button.activeSelf);
+        Assert.True(profile.Facebook_Button.activeSelf);
+    }
+
+    [Fact]
+    public void Config_log_out_clears_the_account_and_both_sign_ins()
+    {
+        Login();
+        Twitter.LogIn(null, null);
+        FB.LogInWithReadPermissions();
+        Assert.True(File.Exists(Path.Combine(dataDir, "Database", "savedata.json")));
+        Make<Config_LogOut>().Onclick();
+        Assert.Equal("", User.user_id);
+        Assert.Equal("", User.user_common_key);
+        Assert.Equal("", User.lastlogin);
+        Assert.False(File.Exists(Path.Combine(dataDir, "Database", "savedata.json")));
+        Assert.Null(Twitter.Session);
+        Assert.False(FB.IsLoggedIn);
+    }
+
+    static profile_link_Post Links(out Twitter_login tw, out Facebook_login fb)
+    {
+        tw = Make<Twitter_login>();
+        fb = Make<Facebook_login>();
+        var link = tw._profile_link_Post;
+        link.nowLoading.SetActive(false);
+        link.buttons = new[] { Obj("Logout", link, false), Obj("Twitter", link), Obj("Facebook", link) };
+        Activate();
+        return link;
+    }
+
+    [Fact]
+    public void Account_links_through_Twitter_and_Facebook()
+    {
+        Login();
+        var link = Links(out var tw, out var fb);
+        tw.OnTwitter();
+        RunUntil(() => link.buttons[0].activeSelf, "Twitter link");
+        Assert.Equal("2", (string)Saved("savedata")["type"]);
+        Assert.Equal(User.user_id, (string)Saved("savedata")["user_id"]);
+        Assert.False(link.buttons[1].activeSelf);
+        Assert.False(link.buttons[2].activeSelf);
+        Assert.False(link.nowLoading.activeSelf);
+        fb.OnFacebook();
+        RunUntil(() => (string)Saved("savedata")["type"] == "1", "Facebook link");
+        Assert.StartsWith("standin-fb-", link.access_token);
+    }
+
+    [Fact]
+    public void Account_link_cancelled_sends_nothing_and_a_Twitter_session_is_reused()
+    {
+        Login();
+        var link = Links(out var tw, out var fb);
+        var sp = Object.FindObjectOfType<SelectPost>();
+        int last = sp.last_post;
+        try
+        {
+            StandInFacebook.Cancel = true;
+            fb.OnFacebook();
+        }
+        finally { StandInFacebook.Cancel = false; }
+        Host.RunFrames(10);
+        Assert.Equal(last, sp.last_post);
+        Assert.False(link.nowLoading.activeSelf);
+        Assert.False(Saved("savedata").ContainsKey("type"));
+
+        Twitter.LogIn(null, null);
+        tw.OnTwitter();
+        Assert.Equal(Twitter.Session.authToken.token, link.access_token);
+        Assert.Equal(Twitter.Session.authToken.secret, link.access_secret);
+        RunUntil(() => link.buttons[0].activeSelf, "Twitter link");
+    }
+
+    static serial_code_Post Serial()
+    {
+        var s = Make<serial_code_Post>();
+        s._serial_code_confirme = Popup("confirm");
+        s.nowLoading.SetActive(false);
+        Activate();
+        return s;
+    }
+
+    [Fact]
+    public void Serial_code_shows_the_servers_message()
+    {
+        Login();
+        var s = Serial();
+        s._serial_code.text = "WELCOME2016";
+        s.post_make();
+        RunUntil(() => s.serial_code_message.text != "", "serial reply");
+        Assert.Equal("オトダマ×20をプレゼントボックスに送りました。", s.serial_code_message.text);
+        Host.RunSeconds(0.2f);
+        Assert.Equal(Vector3.one, s._serial_code_confirme.transform.localScale);
+        Assert.False(s.nowLoading.activeSelf);
+    }
+
+    [Fact]
+    public void Serial_code_empty_sends_nothing_unknown_or_used_is_refused_in_Retry()
+    {
+        var retry = Login();
+        var s = Serial();
+        var sp = Object.FindObjectOfType<SelectPost>();
+        int last = sp.last_post;
+        s.post_make();
+        Host.RunFrames(10);
+        Assert.Equal(last, sp.last_post);
+        Assert.False(s.nowLoading.activeSelf);
+
+        s._serial_code.text = "NO-SUCH-CODE";
+        s.post_make();
+        Assert.Equal(26, sp.last_post);
+        RunUntil(() => Message(retry) == "シリアルコードが正しくありません。", "refusal");
+        Host.RunSeconds(0.2f);
+        Assert.Equal(Vector3.one, retry.transform.localScale);
+        Assert.Equal("", s.serial_code_message.text);
+
+        s._serial_code.text = "MUSICFES";
+        s.post_make();
+        RunUntil(() => s.serial_code_message.text != "", "serial reply");
+        sp.retry();
+        RunUntil(() => Message(retry) == "このシリアルコードは入力済みです。", "second use refused");
+    }
+
+    [Fact]
+    public void Store_buy_unpaid_credits_nothing_paid_credits_once_the_receipt_is_verified()
+    {
+        var retry = Login();
+        var store = Object.FindObjectOfType<StoreController>();
+        store.infoView.SetActive(false);
+        var buy = Make<IAPButton>("otodama_10");
+        buy.productId = "otodama_10";
+        var button = buy.gameObject.AddComponent<Button>();
+        button.onClick.AddListener(() => store.setNum(10));
+        buy.onPurchaseComplete.AddListener(store.PurchaseSuccesss);
+        buy.onPurchaseFailed.AddListener(store.PurchaseFailed);
+        Activate();
+        Host.RunFrames(1);
+        int stone = User.stone, last = Object.FindObjectOfType<SelectPost>().last_post;
+
+        button.onClick.Invoke();
+        Host.RunFrames(10);
+        Assert.Equal(stone, User.stone);
+        Assert.False(store.infoView.activeSelf);
+        Assert.Equal(last, Object.FindObjectOfType<SelectPost>().last_post);
+
+        try
+        {
+            StandInStore.Paid = true;
+            button.onClick.Invoke();
+        }
+        finally { StandInStore.Paid = false; }
+        RunUntil(() => store.infoView.activeSelf, "purchase message");
+        Assert.Equal("オトダマを購入しました", store.info.text);
+        Assert.Equal(stone + 10, User.stone);
+
+        // the same receipt again: the server refuses it and nothing is credited
+        store.infoView.SetActive(false);
+        Object.FindObjectOfType<SelectPost>().retry();
+        RunUntil(() => Message(retry) == "このレシートは処理済みです。", "refusal");
+        Assert.Equal(stone + 10, User.stone);
+        Assert.False(store.infoView.activeSelf);
+
+        // the server agrees at the next log-in
+        User.stone = -1;
+        Object.FindObjectOfType<TitleController>().prePostLogin();
+        RunUntil(() => User.stone != -1, "log-in");
+        Assert.Equal(stone + 10, User.stone);
+    }
+
+    [Fact]
+    public void Web_pages_open_in_the_web_view_and_addresses_open_outside()
+    {
+        var news = Make<NewsWebview>();
+        var web = Make<WebDisplay>();
+        web.Button.SetActive(false);
+        Activate();
+        Host.RunFrames(1);
+        var view = Object.FindObjectOfType<WebViewObject>();
+        Assert.Equal("http://news.example/", view.Url);
+        Assert.True(view.Visible);
+        Assert.Equal((0, 0, 0, 0), view.Margins);
+
+        web.tos_swich();
+        view = Object.FindObjectsOfType<WebViewObject>().Single(v => v.Url == "https://terms.example/term.php");
+        Assert.True(web.Button.activeSelf);
+        Assert.True(view.Visible);
+        Assert.Equal((220, 207, 220, 85), view.Margins);
+        web.closeWebView();
+        Assert.False(view.Visible);
+
+        Make<OpenURL>().Link("https://help.example/");
+        Make<OpenAppGoogleStore>().Onclick();
+        Assert.Equal(2, Application.openedURLs.Count);
+        Assert.Equal("https://help.example/", Application.openedURLs[0]);
+        Assert.StartsWith("market://details?id=", Application.openedURLs[1]);
+    }
+}
