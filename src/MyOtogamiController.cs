@@ -116,7 +116,9 @@ public class MyOtogamiController : MonoBehaviour
 		}
 		foreach (string i in ids) {
 			
-			m_upgradeListController.resource_list.Remove (temp_dict[i]);
+			if (temp_dict.ContainsKey (i)) {
+				m_upgradeListController.resource_list.Remove (temp_dict[i]);
+			}
 			Debug.Log ("素材ID" + i);
 			m_resourceManager.my_otogami_list.Remove (i);
 			Destroy (myotogami_node_Parent.FindChild (i).gameObject);

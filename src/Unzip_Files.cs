@@ -32,9 +32,6 @@ public class Unzip_Files : MonoBehaviour {
                 entry.Extract(exportPath);
                 yield return entry;
 
-                entry.Extract(exportPath);
-                yield return entry;
-
             }
 
 

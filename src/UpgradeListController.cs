@@ -111,10 +111,11 @@ public class UpgradeListController : MonoBehaviour {
 					node.GetComponent <Toggle> ().isOn = true;
 					selected_num++;
 				}
+				resource_list_index++;
 			}
 		}
-		if (resource_list.Count > resource.my_otogami_list.Count) {
-			for (int i = resource.my_otogami_list.Count; i < resource_list.Count; i++) {
+		if (resource_list.Count > resource_list_index) {
+			for (int i = resource_list_index; i < resource_list.Count; i++) {
 				if (resource_list [i].gameObject.activeInHierarchy) {
 					resource_list [i].gameObject.SetActive (false);
 				}

@@ -1,8 +1,9 @@
 // Stand-in for the game's server, which cannot be had: a plain HTTP program on loopback that answers
 // the form-encoded POSTs the game sends through Postrequests.Post. It is seeded from seed.json beside it
 // (stages and songs, creatures, presents, serial codes, other players' ranking rows, a new player's
-// goods) and keeps every player's state in memory while it runs.
-// Usage: dotnet run --project stubs/GameServer -- PORT   (PORT 0 picks a free port; the port is printed)
+// goods) and keeps every player's state in memory while it runs, and in STATE_FILE when one is given
+// (read at the start, written after each request), so that a restart keeps the players.
+// Usage: dotnet run --project stubs/GameServer -- PORT [STATE_FILE]   (PORT 0 picks a free port; the port is printed)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,6 +20,8 @@ static class Program
     static void Main(string[] args)
     {
         var server = new GameServer(JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json"))).AsObject());
+        string state = args.Length > 1 ? args[1] : null;
+        if (state != null && File.Exists(state)) server.Load(File.ReadAllText(state));
         int port = args.Length > 0 ? int.Parse(args[0]) : 5080;
         if (port == 0)
         {
@@ -46,6 +49,7 @@ static class Program
                 string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
                 var h = ctx.Request.Headers;
                 JsonObject reply = server.Handle(path, Form(body), h["user_id"] ?? "", h["common_key"] ?? "", h["device_token"] ?? "");
+                if (state != null) File.WriteAllText(state, server.Save());
                 if (reply == null) { status = 404; text = "{\"result\":1,\"message\":\"not found\"}"; }
                 else text = reply.ToJsonString(options);
             }
@@ -115,6 +119,14 @@ class GameServer
     readonly Dictionary<string, Func<User, Dictionary<string, string>, JsonObject>> routes;
     readonly Random random = new Random();
     int nextUser = 1000;
+
+    // The players as JSON, for the state file that keeps them across restarts.
+    static readonly JsonSerializerOptions fields = new JsonSerializerOptions { IncludeFields = true };
+    public string Save() { return JsonSerializer.Serialize(users, fields); }
+    public void Load(string text)
+    {
+        foreach (var u in JsonSerializer.Deserialize<Dictionary<string, User>>(text, fields).Values) { users[u.Id] = u; nextUser = Math.Max(nextUser, int.Parse(u.Id)); }
+    }
 
     public GameServer(JsonObject seed)
     {

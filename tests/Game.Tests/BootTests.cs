@@ -13,6 +13,10 @@ public class BootTests : GameTest
     TitleController title;
     SelectOtogami select;
     FixedScrollRect scroll;
+    Menu_Start menu;
+    UserSetting setting;
+    OtogamiTopController top;
+    Present_PostReqest box;
     static User_DATA U => Asset<User_DATA>();
     static string Scene => SceneManager.GetActiveScene().name;
     static FieldInfo Field(object o, string f) => o.GetType().GetField(f, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -38,7 +42,7 @@ public class BootTests : GameTest
         F(title, "m_bonusNode", bonus);
         F(title, "item_sprite", Resources.LoadAll<Sprite>(Asset<PATH_DATA>().Tex_Frame_Rearity).Take(3).ToArray());
         var view = F<GameObject>(title, "m_selectOtogamiView");
-        view.SetActive(false);
+        foreach (var v in new[] { view, NameView, BonusView }) v.SetActive(false);
         select = Make<SelectOtogami>("SelectOtogami", view.transform);
         F(select, "flavor_list", new[] { "f0", "f1", "f2", "f3", "f4" });
         F(select, "name_list", new[] { "みかん", "うらら", "だいこん", "ろーと", "こぶみどり" });
@@ -74,6 +78,43 @@ public class BootTests : GameTest
         scroll.map_jump(page);
         Host.RunSeconds(1.5f);
         select.Submit();
+    }
+
+    void MenuScene()
+    {
+        menu = Make<Menu_Start>();
+        setting = Make<UserSetting>();
+        top = Make<OtogamiTopController>();
+        Activate();
+    }
+
+    // The gift box beside the header: rows from a prefab with Item_name, rimit and a Get button.
+    void GiftBox()
+    {
+        box = Make<Present_PostReqest>();
+        var row = Host.Prefab("PresentRow");
+        Child(row, "Item_name", typeof(Text));
+        Child(row, "rimit", typeof(Text));
+        Child(row, "Get", typeof(Button), typeof(GetPresent));
+        box._PresentNode.present_prefab = row;
+        box._PresentNode.message_prefab = Host.Prefab("Message", typeof(Text));
+        setting = box._PresentNode._UserSetting;
+        Activate();
+    }
+
+    void ListGifts()
+    {
+        box.post_make();
+        RunUntil(() => !box.nowLoading.activeSelf, "gift list");
+    }
+
+    Transform Gifts => box._PresentNode.Content.transform;
+    string[] Rows() => Enumerable.Range(0, Gifts.childCount).Select(i => (Gifts.GetChild(i).Find("Item_name") ?? Gifts.GetChild(i)).GetComponent<Text>().text).ToArray();
+
+    void Claim(int row)
+    {
+        Gifts.GetChild(row).Find("Get").GetComponent<Button>().onClick.Invoke();
+        RunUntil(() => !box.nowLoading.activeSelf, "claim");
     }
 
     [Fact]
@@ -155,5 +196,85 @@ public class BootTests : GameTest
         Assert.Equal(int.Parse(mon), F<int>(title, "partner_id"));
         var icon = JsonMapper.ToObject(Save_Json.FileLoad("User_icon"));
         Assert.Equal(("Texture/image/otogami/icon/6", "Texture/image/otogami/thum/6", "sprite_frame_0"), ((string)icon["image"], (string)icon["icon"], (string)icon["frame"]));
+    }
+
+    [Fact]
+    public void MenuShowsPartnerAndHeaderAndItsButtonsChangeScenes()
+    {
+        Host.RegisterScene("Menu", MenuScene);
+        Register("Taro");
+        Choose(2);
+        RunUntil(() => Scene == "Menu", "menu");
+        Host.RunFrames(1);
+        Assert.Equal("Texture/image/otogami/icon/7", U.Menu_back_otogami_image);
+        Assert.Equal("7", menu.Otogami.sprite.name);
+        Assert.Equal(("Taro", "1", "7", "sprite_frame_0"), (setting.UserName.text, setting.Rank.text, setting.User_Icon.sprite.name, setting.User_Icon_Frame.sprite.name));
+        Assert.Equal(("0/" + U.max_experience, 0f, "65", "1300", "10"), (setting.exp_text.text, setting.exp_slider.value, setting.stone.text, setting.money.text, setting.piace.text));
+        U.stone = 64;
+        U.experience = U.max_experience / 2;
+        setting.change();
+        Assert.Equal(("64", 0.5f), (setting.stone.text, setting.exp_slider.value));
+        foreach (var (go, scene) in new (Action, string)[] { (() => top.GoToRecipe(), "MyOtogami_Score"), (() => top.GoToOrganization(), "Organization"), (() => top.GoToMyOtogami(), "MyOtogami"), (() => top.GoToAlbum(), "Album") })
+        {
+            Host.RegisterScene(scene, MenuScene);
+            go();
+            RunUntil(() => Scene == scene, scene);
+        }
+    }
+
+    [Fact]
+    public void GameBgmPlaysEachScenesMusicAndPausesOnWorldAndMain()
+    {
+        AudioSource audio = null;
+        Host.RegisterScene("Title", () =>
+        {
+            audio = Make<GameBGM>().gameObject.AddComponent<AudioSource>();
+            audio.clip = Resources.Load<AudioClip>("GameBGM/Otogami_Game_BGM_Loop");
+            audio.loop = true;
+            audio.volume = 0.3f;
+            audio.Play();
+            Activate();
+        });
+        foreach (var (scene, clip, playing) in new[] { ("Title", "Loop", true), ("Story", "Inst", true), ("World", "Inst", false), ("Story", "Inst", true), ("Main", "Inst", false), ("Menu", "Loop", true) })
+        {
+            Host.LoadScene(scene);
+            Host.RunSeconds(3);
+            Assert.Equal((scene, "Otogami_Game_BGM_" + clip, playing), (scene, audio.clip.name, audio.isPlaying));
+        }
+        Assert.Equal(0.3f, audio.volume, 1);
+    }
+
+    [Fact]
+    public void GiftBoxListsPresentsAndClaimsOne()
+    {
+        TitleScene();
+        RunUntil(() => NameView.activeSelf, "registered");
+        GiftBox();
+        ListGifts();
+        Assert.Equal(new[] { "オトダマ 10個", "コイン 500コイン", "楽譜のかけら 5個" }, Rows());
+        Assert.Equal("2099-12-31 23:59", Gifts.GetChild(0).Find("rimit").GetComponent<Text>().text);
+        Claim(1);
+        Assert.Equal((1500, "1500"), (U.money, setting.money.text));
+        Assert.Equal(new[] { "オトダマ 10個", "楽譜のかけら 5個" }, Rows());
+    }
+
+    [Fact]
+    public void GiftTypesAddToTheirTotalsAndAnEmptyBoxShowsTheServersMessage()
+    {
+        TitleScene();
+        RunUntil(() => NameView.activeSelf, "registered");
+        GiftBox();
+        var serial = Make<serial_code_Post>();
+        Activate();
+        serial._serial_code.text = "MUSICFES";
+        serial.post_make();
+        RunUntil(() => serial.serial_code_message.text != "", "serial code");
+        ListGifts();
+        Assert.Equal(new[] { "オトダマ 10個", "コイン 500コイン", "楽譜のかけら 5個", "コイン 1000コイン", "経験値 150EXP" }, Rows());
+        var totals = Enumerable.Range(0, 5).Select(i => { Claim(0); return (U.stone, U.money, U.piece); }).ToArray();
+        Assert.Equal(new[] { (70, 1000, 10), (70, 1500, 10), (70, 1500, 15), (70, 2500, 15), (70, 2500, 15) }, totals);
+        Assert.Equal(new[] { "経験値を受け取りました。" }, Rows());
+        ListGifts();
+        Assert.Equal(new[] { "プレゼントはありません" }, Rows());
     }
 }

@@ -1,0 +1,276 @@
+using System;
+using System.Linq;
+using LitJson;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Song select (jobs 6 to 12): the World scene built as its scene file would, for a player the Title scene logged in.</summary>
+public class WorldTests : GameTest
+{
+    static MUSIC_DATA M => Asset<MUSIC_DATA>();
+    static User_DATA U => Asset<User_DATA>();
+    static Otogami_DATA O => Asset<Otogami_DATA>();
+    World_PostReqest world; World_Config cfg; FixedScrollRect scroll; IndexWorld index; setMusicTitle[] songs;
+    Attach_Music attach; Buy_stage_stamina_PostReqest buy; StaminaController stamina; set_Organization_Otogami org; Play_game play;
+
+    static T Node<T>(Component parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go.AddComponent<T>();
+    }
+    static T[] Many<T>(Component parent, string name, int n) where T : Component { return Enumerable.Range(0, n).Select(i => Node<T>(parent, name + i)).ToArray(); }
+
+    // A paging list: the scroll, its content with InfiniteScroll and one child per page.
+    static FixedScrollRect Scroll(string name, int pages, out Transform[] page)
+    {
+        var s = Make<FixedScrollRect>(name);
+        var content = Make<InfiniteScroll>(name + "Content", s);
+        content.direction = InfiniteScroll.DIRECTION.Horizontal;
+        s.content = (RectTransform)content.transform;
+        s.vertical = false;
+        page = Many<RectTransform>(content, "Page", pages);
+        return s;
+    }
+
+    void Login(string name = null)
+    {
+        new GameObject("SelectPost").AddComponent<SelectPost>();
+        var title = Make<TitleController>();
+        Activate();
+        RunUntil(() => U.user_id != "", "login");
+        if (name != null)
+        {
+            title.transform.Find("m_nameField").GetComponent<InputField>().text = name;
+            title.prePostChangeName();
+            RunUntil(() => U.user_name == name, "name");
+        }
+        // パーティ: 1枠目にオトガミ1、ほかは空き(チュートリアルが書くのと同じ形)
+        var party = new JSON_Organization();
+        party.otogami_list[0] = "1";
+        party.detail_list.Add("1", new API_Detail_info { monster_number = "1", monster_name = "ぴこ", monster_type = "2", rank = "0", nextExp = "100", curExp = "30",
+            attack = "100", defense = "80", hp = "500", skill_point = "2", maxLv = "20", curLv = "3" });
+        Save_Json.FileWrite("Otogami_Org_" + U.user_id, JsonMapper.ToJson(party));
+        Host.LoadScene("World");
+    }
+
+    void World()
+    {
+        new GameObject("SelectPost").AddComponent<SelectPost>();
+        scroll = Scroll("WorldScroll", 2, out var pages);
+        songs = Enumerable.Range(1, 10).Select(i => { var s = Make<setMusicTitle>("Music" + i, pages[(i - 1) / 5]); s.music_id = i; return s; }).ToArray();
+        world = Make<World_PostReqest>();
+        cfg = world._Config;
+        stamina = cfg._StaminaController;
+        index = world._IndexWorld;
+        index.stage_icons = Many<Image>(index, "stage", 2);
+        index.crrent_stage_icons = Many<Image>(index, "crrent", 2);
+        index.lock_icons = Many<Image>(index, "lock", 2);
+        attach = Make<Attach_Music>();
+        attach.difficculties = Many<Text>(attach, "difficulty", 3);
+        var row = Make<hover_on>("DifficultyRow");
+        row.hover_icon = Many<Image>(row, "hover", 3);
+        row.difficult_text = Many<Text>(row, "text", 3);
+        row = Make<hover_on>("ModeRow");
+        row.hover_icon = Many<Image>(row, "hover", 2);
+        buy = Make<Buy_stage_stamina_PostReqest>();
+        Make<Ranking_PostReqest>()._RankingNode.User_Ranking_prefab = RowPrefab();
+        org = Make<set_Organization_Otogami>();
+        org._Otogami_view_Mask = Scroll("PartyScroll", 5, out var slots);
+        org.Otogami_image = slots.Select(s => Node<Image>(s, "image")).ToArray();
+        org.Organization_Icon_Avater = Many<Image>(org, "avater", 5);
+        org.Organization_Icon_frame = Many<Image>(org, "frame", 5);
+        org.OrgNode = Many<RectTransform>(org, "OrgNode", 5).Select(n => { Node<Image>(n, "Avater"); Node<Image>(n, "frame"); return n.gameObject; }).ToArray();
+        org.dummy_icon = new[] { Resources.Load<Sprite>("Texture/image/account/account_plus"), Resources.Load<Sprite>("Texture/image/account/account_plus") };
+        play = Make<Play_game>();
+        Make<setMode>();
+        Make<set_loss_life>();
+        Activate();
+        RunUntil(() => M.compoer.Count > 0 && !world.nowLoading.activeSelf && !stamina.nowLoading.activeSelf, "song index");
+        Host.RunFrames(2);
+    }
+
+    static GameObject RowPrefab()
+    {
+        var p = Host.Prefab("User_Ranking").transform;
+        Node<Text>(Node<Image>(p, "Frame"), "ranking");
+        Node<Text>(p, "Score");
+        Node<Text>(p, "Name");
+        var icon = Node<RectTransform>(p, "UserIcon");
+        Node<Image>(icon, "Avatar");
+        Node<Image>(icon, "frame");
+        return p.gameObject;
+    }
+
+    // 指をdxだけframesフレームかけて動かし、そこで止めて離す
+    static void Drag(FixedScrollRect s, float dx, int frames)
+    {
+        var e = new PointerEventData(null) { pressPosition = new Vector2(1000, 600), position = new Vector2(1000, 600) };
+        s.OnBeginDrag(e);
+        for (int i = 1; i <= frames; i++) { e.position = new Vector2(1000 + dx * i / frames, 600); s.OnDrag(e); Host.RunFrames(1); }
+        s.OnDrag(e);
+        s.OnEndDrag(e);
+        Host.RunSeconds(2);
+    }
+
+    [Fact]
+    public void Job6_IndexLoadsStagesAndSongsWithTheirLocks()
+    {
+        Login();
+        World();
+        Assert.Equal(new[] { "1", "2" }, M.Music_in_Stage_list);
+        Assert.Equal("MusicalScores/Normal/sample_song", M.Normal_Music_Score_Path["1"]);
+        Assert.Equal("ぴこ", O.monster_name_dic["1"]);
+        Assert.Equal(300000, O.mission_value_N["1"]);
+        Assert.Equal("はじまりの森", index.World_title.text);
+        Assert.False(index.Stage_Buy_Button.activeSelf);
+        Assert.True(index.crrent_stage_icons[0].enabled);
+        Assert.Equal(new[] { false, true }, index.lock_icons.Select(i => i.enabled));
+        Assert.Equal("サンプルソング", songs[0].this_title.text);
+        Assert.Equal("波音ラプソディ", songs[5].this_title.text);
+        Assert.Equal(new[] { false, true, true, true, true, true, true, true, true, true }, songs.Select(s => s.lock_icon.enabled));
+    }
+
+    [Fact]
+    public void Job7_FlickAndJumpsMovePagesAndTheShownStage()
+    {
+        Login();
+        World();
+        Drag(scroll, -300, 6);
+        Assert.Equal(1, scroll.crrent_world);
+        Assert.InRange(scroll.AnchoredPosition, -2209f, -2207f);
+        Assert.Equal("うたかたの海", index.World_title.text);
+        Assert.True(index.Stage_Buy_Button.activeSelf);
+        scroll.icon_jump(0);
+        Host.RunSeconds(2);
+        Assert.Equal(0, scroll.crrent_world);
+        Assert.InRange(scroll.AnchoredPosition, -1f, 1f);
+        scroll.map_jump(1);
+        Host.RunSeconds(2);
+        Assert.Equal(1, scroll.crrent_world);
+        Assert.Equal("うたかたの海", index.World_title.text);
+    }
+
+    [Fact]
+    public void Job8_SongDifficultyModeAndSpeed()
+    {
+        Login();
+        World();
+        attach.Onselect("2");
+        Assert.Equal("", cfg.Music_title.text);
+        attach.Onselect("1");
+        Assert.Equal(new[] { "サンプルソング", "サンプル作曲者", "2", "5", "8", "0", "スコア300000点以上", "3" },
+            new[] { cfg.Music_title.text, cfg.Compoer.text, attach.difficculties[0].text, attach.difficculties[1].text, attach.difficculties[2].text, cfg.Hight_score.text, attach.mission.text, cfg.speed.text });
+        Assert.NotNull(Resources.Load<TextAsset>(M.now_select_source_path));
+        Host.RunSeconds(1);
+        Assert.True(cfg._AudioSource.isPlaying);
+        Assert.Equal("sample_song_short", cfg._AudioSource.clip.name);
+        attach.OndifficulteSelect("HARD");
+        Assert.Equal("MusicalScores/Hard/sample_songh", M.now_select_source_path);
+        Assert.Equal("100コンボ以上", attach.mission.text);
+        Assert.Equal("HARD", attach.Music_diff.text);
+        attach.enemy_set();
+        Assert.Equal("経験値", attach.reward.text);
+        UnityEngine.Object.FindObjectOfType<setMode>().OnClick("Tune");
+        attach.enemy_set();
+        Assert.Equal(new[] { "Tune - クリア報酬", "ぴこの楽譜" }, new[] { attach.enemy_name.text, attach.reward.text });
+        Assert.Equal(1, O.Enemy_Otogami_Number);
+        attach.OnClose();
+        Assert.False(cfg._AudioSource.isPlaying);
+        var loss = UnityEngine.Object.FindObjectOfType<set_loss_life>();
+        loss.set_tune();
+        Assert.Equal("- 10", loss.loss.text);
+        var rows = UnityEngine.Object.FindObjectsOfType<hover_on>();
+        var diff = rows.First(r => r.hover_icon.Length == 3);
+        Assert.Equal(new[] { true, false, false }, diff.hover_icon.Select(i => i.enabled));
+        diff.Onclick(1);
+        Assert.Equal(new[] { false, true, false }, diff.hover_icon.Select(i => i.enabled));
+        Assert.Equal(Color.white, diff.difficult_text[1].color);
+        var label = Make<get_Item_view_setactive>();
+        Activate();
+        Host.RunFrames(1);
+        Assert.True(label.label.activeSelf);
+        Assert.Equal("HARD - RANKING", label.ranking_title.text);
+        for (int i = 0; i < 5; i++) cfg._ChangeSpeed.OnUP();
+        Assert.Equal(new[] { "5", "7" }, new[] { cfg.speed.text, "" + M.now_select_Note_Speed });
+        for (int i = 0; i < 6; i++) cfg._ChangeSpeed.OnDown();
+        Assert.Equal("1", cfg.speed.text);
+    }
+
+    [Fact]
+    public void Job9_UnlockStageAndRecoverStaminaWithStones()
+    {
+        Login();
+        World();
+        buy.stamina_post_make();
+        Assert.Equal("これ以上スタミナを回復することはできません。", buy.buy_massage.text);
+        scroll.map_jump(1);
+        Host.RunSeconds(2);
+        buy.massage_button_onoff(1);
+        Assert.Equal("オトダマを50個消費して\nうたかたの海を解放しますか？", buy.buy_massage.text);
+        Assert.True(buy.buy_button.activeSelf);
+        buy.Buy_post_make();
+        RunUntil(() => M.Stage_purchase["2"] == 1, "stage bought");
+        Host.RunFrames(1);
+        Assert.Equal("うたかたの海を解放しました。", buy.buy_massage.text);
+        Assert.Equal("10", buy._UserSetting.stone.text);
+        Assert.False(index.Stage_Buy_Button.activeSelf);
+        Assert.False(songs[5].lock_icon.enabled);
+        buy.Buy_post_make();
+        Assert.Equal("オトダマがありませんストアへ移動しますか？", buy.buy_massage.text);
+        Assert.True(buy.store_button.activeSelf);
+        M.now_selet_Mode = "Tune";
+        stamina.consume_stamina();
+        Host.RunFrames(6);
+        Assert.Equal(95, U.stamina);
+        buy.stamina_post_make();
+        RunUntil(() => buy.buy_massage.text == "スタミナを全回復しました。", "stamina recovered");
+        Host.RunFrames(200);
+        Assert.Equal("9", buy._UserSetting.stone.text);
+        Assert.True(U.stamina >= U.max_stamina);
+        // サーバー側も解放済み: 一覧を取り直すと購入済み
+        M.Stage_purchase.Clear();
+        world.post_make();
+        RunUntil(() => M.Stage_purchase.Count == 2, "index again");
+        Assert.Equal(1, M.Stage_purchase["2"]);
+    }
+
+    [Fact]
+    public void Job10_StaminaTimerSpendingAbsenceAndSave()
+    {
+        Login();
+        World();
+        stamina.recoveryTimePerStamina = 10;
+        Assert.Equal(new[] { "100/100", "" }, new[] { stamina.Stamina.text, stamina.Time.text });
+        Assert.False(stamina.ato.activeSelf);
+        M.now_selet_Mode = "Tune";
+        stamina.consume_stamina();
+        Host.RunFrames(6);
+        Assert.Equal(95, U.stamina);
+        Assert.Equal("95", (string)JsonMapper.ToObject(Save_Json.FileLoad("stamina"))["stamina"]);
+        Host.RunSeconds(3);
+        Assert.Equal(95, U.stamina);
+        Assert.StartsWith("00:0", stamina.Time.text);
+        Assert.True(stamina.ato.activeSelf);
+        Host.RunSeconds(8);
+        Assert.Equal(96, U.stamina);
+        Assert.Equal("96/100", stamina.Stamina.text);
+        // 留守のあいだ(ゲーム内時間は止めて)サーバーの秒数だけ回復する
+        stamina.recoveryTimePerStamina = 1;
+        Time.timeScale = 0;
+        Host.SendApplicationPause(true);
+        RunUntil(() => !stamina.nowLoading.activeSelf, "inactive");
+        System.Threading.Thread.Sleep(2200);
+        Host.SendApplicationPause(false);
+        RunUntil(() => !stamina.nowLoading.activeSelf, "active");
+        Assert.InRange(U.stamina, 98, 100);
+        Time.timeScale = 1;
+        stamina.OnChangeSceane();
+        var saved = JsonMapper.ToObject(Save_Json.FileLoad("stamina"));
+        Assert.Equal(new[] { "" + U.stamina, "0" }, new[] { (string)saved["stamina"], (string)saved["exp"] });
+        Assert.False(U.OngameStart);
+    }
+}
