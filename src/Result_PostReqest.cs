@@ -222,7 +222,7 @@ public class Result_PostReqest : MonoBehaviour
             _MUSIC_DATA.hard_clear_flag[_MUSIC_DATA.now_select_Music] == 0 &&
             _MUSIC_DATA.expert_clear_flag[_MUSIC_DATA.now_select_Music] == 0)
         {
-            jsonObj["Clear_stage"][0]["value"] = 1 + int.Parse((string)jsonObj["Clear_stage"][0]["value"]);
+            jsonObj["Clear_stage"][0]["value"] = "" + (1 + int.Parse((string)jsonObj["Clear_stage"][0]["value"]));
         }
 
         Save_Json.FileWrite("Achievement", JsonMapper.ToJson(jsonObj));

@@ -210,6 +210,7 @@ public class StaminaController : MonoBehaviour {
     {
         string showText = _User_DATA.stamina + "/" + _User_DATA.max_stamina;
         string timetext = string.Empty;
+        restStaminaTime = recoveryTimePerStamina;
         ato.SetActive(false);
         showStaminaText(timetext, showText);
         Invoke("updateStamina", 1);

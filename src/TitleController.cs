@@ -61,6 +61,9 @@ public class TitleController : MonoBehaviour {
 	}
 
 	public void prePostChangeName() {
+		if (m_nameField.text == string.Empty) {
+			return;
+		}
 		m_selectPost.last_post = 7;
 		StartCoroutine(RequestChangeName());
 	}

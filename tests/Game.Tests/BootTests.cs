@@ -33,17 +33,18 @@ public class BootTests : GameTest
     static Text RetryMessage => UnityEngine.Object.FindObjectOfType<Popups>().transform.Find("Background/message").GetComponent<Text>();
 
     // The Title scene as its scene file holds it: controller, name entry, the partner choice on a
-    // five-page scroll, the bonus row prefab and the retry popup.
+    // five-page scroll, the bonus row prefab, the retry popup and a SelectPost that knows this scene's posts.
     void TitleScene()
     {
-        title = Make<TitleController>();
+        var retry = new GameObject("SelectPost").AddComponent<SelectPost>();
+        retry._TitleController = title = Make<TitleController>();
         var bonus = Host.Prefab("BonusNode");
         Wire(bonus.AddComponent<NodeBonus>());
         F(title, "m_bonusNode", bonus);
         F(title, "item_sprite", Resources.LoadAll<Sprite>(Asset<PATH_DATA>().Tex_Frame_Rearity).Take(3).ToArray());
         var view = F<GameObject>(title, "m_selectOtogamiView");
         foreach (var v in new[] { view, NameView, BonusView }) v.SetActive(false);
-        select = Make<SelectOtogami>("SelectOtogami", view.transform);
+        retry._SelectOtogami = select = Make<SelectOtogami>("SelectOtogami", view.transform);
         F(select, "flavor_list", new[] { "f0", "f1", "f2", "f3", "f4" });
         F(select, "name_list", new[] { "みかん", "うらら", "だいこん", "ろーと", "こぶみどり" });
         F(select, "otogami_sprite", Enumerable.Range(5, 5).Select(i => Resources.Load<Sprite>(Asset<PATH_DATA>().Tex_Otogami_Icon + i)).ToArray());
@@ -91,7 +92,7 @@ public class BootTests : GameTest
     // The gift box beside the header: rows from a prefab with Item_name, rimit and a Get button.
     void GiftBox()
     {
-        box = Make<Present_PostReqest>();
+        F<SelectPost>(title, "m_selectPost")._Present_PostReqest = box = Make<Present_PostReqest>();
         var row = Host.Prefab("PresentRow");
         Child(row, "Item_name", typeof(Text));
         Child(row, "rimit", typeof(Text));
@@ -172,6 +173,27 @@ public class BootTests : GameTest
         RunUntil(() => Scene == "Menu", "menu after login");
         Assert.Equal((id, "Taro", 1300, "Texture/image/otogami/icon/5"), (U.user_id, U.user_name, U.money, U.Menu_back_otogami_image));
         Assert.Equal(id, PlayerPrefs.GetString("user_id"));
+    }
+
+    [Fact]
+    public void LoginWithAMissingOrRefusedAccountShowsTheServersMessageAndRetries()
+    {
+        Host.RegisterScene("Title", TitleScene);
+        Host.LoadScene("Title");
+        RunUntil(() => NameView.activeSelf, "registered");
+        string save = Save_Json.FileLoad("savedata");
+        foreach (var bad in new[] { "{\"user_id\":\"0\",\"common_key\":\"x\"}", save.Replace(U.user_common_key, "wrong") })
+        {
+            Save_Json.FileWrite("savedata", bad);
+            Host.LoadScene("Title");
+            RunUntil(() => RetryMessage.text != "", "retry popup");
+            Assert.Equal("アカウント情報が見つかりません。", RetryMessage.text);
+            Assert.False(NameView.activeSelf);
+            Assert.Equal(bad, Save_Json.FileLoad("savedata"));
+        }
+        Save_Json.FileWrite("savedata", save);
+        F<SelectPost>(title, "m_selectPost").retry();
+        RunUntil(() => NameView.activeSelf, "logged in on retry");
     }
 
     [Fact]

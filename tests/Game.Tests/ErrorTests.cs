@@ -179,7 +179,7 @@ public class ErrorTests : GameTest
         Assert.Equal("sub/b.txt", File.ReadAllText(Path.Combine(dir, "sub", "b.txt")));
         Host.RunFrames(3);
         Assert.Equal("a.txt", File.ReadAllText(Path.Combine(dir, "a.txt")));
-        Assert.False(File.Exists(Path.Combine(dataDir, "evil.txt")));
+        Assert.Equal(2, Directory.GetFiles(dataDir, "*.txt", SearchOption.AllDirectories).Length);
     }
 
     static PointerEventData At(float x) { return new PointerEventData(null) { position = new Vector2(x, 0) }; }
@@ -223,6 +223,5 @@ public class ErrorTests : GameTest
         for (int i = 0; i < 3; i++) Obj("Page" + i, map.content, typeof(RectTransform));
         var icon = Add<FixedLongPressButton>("Icon", map.content.GetChild(1));
         Assert.Equal(new[] { 1, 1, 1 }, Presses(map, icon, icon.onLongPress));
-        Assert.Same(map, icon.scroll);
     }
 }

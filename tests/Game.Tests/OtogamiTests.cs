@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using LitJson;
@@ -10,6 +9,7 @@ using Xunit;
 // Jobs 17 to 20: my creatures (list, sort, detail, lock, release, partner, upgrade) and party editing.
 public class OtogamiTests : GameTest
 {
+    static OtogamiTests() { System.Console.SetError(new System.IO.StreamWriter("/tmp/otogami_err.log") { AutoFlush = true }); }
     const BindingFlags BF = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
     internal static void Set(object o, string f, object v) { o.GetType().GetField(f, BF).SetValue(o, v); }
     internal static T Get<T>(object o, string f) { return (T)o.GetType().GetField(f, BF).GetValue(o); }
@@ -29,7 +29,7 @@ public class OtogamiTests : GameTest
     internal static string[] Names(Transform t, bool activeOnly = false) =>
         t.Cast<Transform>().Where(c => !activeOnly || c.gameObject.activeSelf).Select(c => c.name).ToArray();
 
-    // A request through the game's Postrequests: setup, and the server's state seen in its next reply.
+    // A request through the game's Postrequests: setup, and the server's state in its reply.
     internal static JsonData Ask(string path, params string[] kv)
     {
         var post = Object.FindObjectOfType<Postrequests>();
@@ -41,8 +41,12 @@ public class OtogamiTests : GameTest
         return JsonMapper.ToObject((string)e.Current);
     }
 
+    // A scene's SelectPost knows only that scene's controllers: left bare, it pulls in no others.
+    internal static void BareSelectPost() { new GameObject("SelectPost").AddComponent<SelectPost>(); }
+
     internal static User_DATA Login()
     {
+        BareSelectPost();
         Make<TitleController>();
         Activate();
         var u = Asset<User_DATA>();
@@ -54,6 +58,7 @@ public class OtogamiTests : GameTest
     // through SelectOtogami (creature 3, party slot 0) and reaches the menu.
     static User_DATA Player()
     {
+        BareSelectPost();
         var title = Make<TitleController>();
         Set(title, "item_sprite", new Sprite[3]);
         var bonus = Host.Prefab("bonus");
@@ -87,6 +92,7 @@ public class OtogamiTests : GameTest
     // The MyOtogami scene as its file would build it.
     void MyOtogami(int limit = 10)
     {
+        BareSelectPost();
         my = Make<MyOtogamiController>();
         res = Get<ResourceManager>(my, "m_resourceManager");
         nodes = Get<NodeController>(my, "m_nodeController");
@@ -109,8 +115,9 @@ public class OtogamiTests : GameTest
         Set(my, "upgrade_node_Parent", Get<GameObject>(list, "content").transform);
         Options(Get<Dropdown>(my, "m_dropdown"), 6);
         Get<Button>(detail, "b_Protect").gameObject.AddComponent<Image>();
-        Set(detail, "s_Lock", Resources.Load<Sprite>("Texture/image/MyOtogami/monster_detail_menu/monster_detail_menu_0"));
-        Set(detail, "s_UnLock", Resources.Load<Sprite>("Texture/image/MyOtogami/monster_detail_menu/monster_detail_menu_1"));
+        var locks = Resources.LoadAll<Sprite>("Texture/image/MyOtogami/monster_detail_menu");
+        Set(detail, "s_Lock", locks[0]);
+        Set(detail, "s_UnLock", locks[1]);
         Get<Slider>(detail, "gauge_exp").maxValue = 100;
         Get<Slider>(up, "slideEXP").maxValue = 100;
         Activate();
@@ -179,8 +186,8 @@ public class OtogamiTests : GameTest
 
         View("1");
         detail.SetPartner();
+        Assert.Equal(u.Menu_back_otogami_image, (string)JsonMapper.ToObject(Save_Json.FileLoad("User_icon"))["image"]);
         Assert.Equal("Texture/image/otogami/icon/1", u.Menu_back_otogami_image);
-        Assert.Equal("Texture/image/otogami/icon/1", (string)JsonMapper.ToObject(Save_Json.FileLoad("User_icon"))["image"]);
         Assert.False(Get<Button>(detail, "b_Escape").interactable);
         RunUntil(() => (int)Ask("/user/login", "user_id", u.user_id, "common_key", u.user_common_key)["user_info"]["partner_id"] == 1, "partner on the server");
     }
@@ -216,9 +223,10 @@ public class OtogamiTests : GameTest
     OrgListController orgList;
     Transform OrgNodes => Get<RectTransform>(orgList, "node_parent");
 
-    // The Organization scene: five slot buttons, the list prefab; toggles call select_toggle as the prefab's event does.
+    // The Organization scene; list toggles call select_toggle as the prefab's event does.
     void Organization(int count)
     {
+        BareSelectPost();
         org = Make<OrganizationController>();
         Set(org, "filename", "Otogami_Org");
         for (int i = 0; i < 5; i++) Make<Node_Org>("slot" + i, Get<RectTransform>(org, "node_parent")).gameObject.AddComponent<Button>();

@@ -39,8 +39,8 @@ public class PlayTests : GameTest
         }).ToList())).ToList());
         return d;
     }
-    static string Shown(NumSprite d) => string.Concat(((List<NumSprite.ValueList>)Places.GetValue(d)).Select(p => string.Concat(Enumerable.Range(0, 10)
-        .Where(i => p.Numbers[i].activeSelf && (p.Numbers[i].transform.parent == null || p.Numbers[i].transform.parent.gameObject.activeSelf)))).Reverse());
+    static string Shown(NumSprite d) => string.Concat(((List<NumSprite.ValueList>)Places.GetValue(d)).Select((p, k) => k > 0 && !d.digits[k - 1].activeSelf ? ""
+        : string.Concat(Enumerable.Range(0, 10).Where(i => p.Numbers[i].activeSelf))).Reverse());
 
     // The "Main" scene as its file holds it: the camera, the config with its managers, the note pools
     // (6 pooled notes under each pool parent, colliders tagged "Note"), the input with its effects and

@@ -19,6 +19,8 @@ public class RecipeTests : GameTest
     // The MyOtogami_Score scene as its file would build it.
     void Scene(int count)
     {
+        Host.LoadScene("MyOtogami_Score");
+        BareSelectPost();
         var post = Make<Otogami_Score_Post>();
         make = post._Make_Node_Score;
         data = make._set_Score_data;

@@ -89,7 +89,8 @@ public class WorldTests : GameTest
         Make<setMode>();
         Make<set_loss_life>();
         Activate();
-        RunUntil(() => M.compoer.Count > 0 && !world.nowLoading.activeSelf && !stamina.nowLoading.activeSelf, "song index");
+        Host.RunFrames(1);
+        RunUntil(() => world._LoadingAnimation.Fade.GetFloat("Speed") == 1 && !stamina.nowLoading.activeSelf, "song index");
         Host.RunFrames(2);
     }
 
@@ -244,6 +245,7 @@ public class WorldTests : GameTest
         Login();
         World();
         stamina.recoveryTimePerStamina = 10;
+        Host.RunSeconds(1.1f);
         Assert.Equal(new[] { "100/100", "" }, new[] { stamina.Stamina.text, stamina.Time.text });
         Assert.False(stamina.ato.activeSelf);
         M.now_selet_Mode = "Tune";
@@ -272,5 +274,146 @@ public class WorldTests : GameTest
         var saved = JsonMapper.ToObject(Save_Json.FileLoad("stamina"));
         Assert.Equal(new[] { "" + U.stamina, "0" }, new[] { (string)saved["stamina"], (string)saved["exp"] });
         Assert.False(U.OngameStart);
+    }
+
+    [Fact]
+    public void Job11_RankingRowsForTheSelectedSongAndDifficulty()
+    {
+        Login("テスト");
+        World();
+        var ranking = UnityEngine.Object.FindObjectOfType<Ranking_PostReqest>();
+        var rows = ranking._RankingNode;
+        var t = rows.Content.transform;
+        Assert.Equal("テスト", rows.UserName.text);
+        attach.Onselect("1");
+        ranking.post_make();
+        RunUntil(() => t.childCount == 4, "ranking rows");
+        string[] Col(string path) => Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).Find(path).GetComponent<Graphic>())
+            .Select(g => g is Text x ? x.text : ((Image)g).sprite.name).ToArray();
+        Assert.Equal(new[] { "1", "2", "3", "4" }, Col("Frame/ranking"));
+        Assert.Equal(new[] { "ranking_badge_0", "ranking_badge_1", "ranking_badge_2", "ranking_badge_3" }, Col("Frame"));
+        Assert.Equal(new[] { "レン", "ハルカ", "ソウタ", "ミオ" }, Col("Name"));
+        Assert.Equal(new[] { "990000", "912000", "780000", "655000" }, Col("Score"));
+        Assert.Equal(new[] { "9", "4", "3", "5" }, Col("UserIcon/Avatar"));
+        Assert.Equal(new[] { "sprite_frame_3", "sprite_frame_2", "sprite_frame_1", "sprite_frame_0" }, Col("UserIcon/frame"));
+        rows.reset_content();
+        attach.OndifficulteSelect("EXPERT");
+        ranking.post_make();
+        RunUntil(() => t.childCount == 2, "expert rows");
+        Assert.Equal(new[] { "950000", "701000" }, Col("Score"));
+    }
+
+    [Fact]
+    public void Job12_StartASongWithThePartnerInTheShownSlot()
+    {
+        Login();
+        World();
+        Assert.True(org._Otogami_view_Mask_obj.activeSelf);
+        Assert.Equal(new[] { "ぴこ", "Lv 3/20", "SOPRANO", "500", "100", "80" },
+            new[] { org.Otogami_name.text, org.Otogami_level.text, org.Otogami_type.text, org.otogami_HP.text, org.otogami_ATK.text, org.otogami_DEF.text });
+        Assert.Equal(0.3f, org.otogamiEXP.value, 3);
+        Assert.Equal(new[] { "1", "account_plus" }, new[] { org.Otogami_image[0].sprite.name, org.Otogami_image[1].sprite.name });
+        attach.Onselect("1");
+        UnityEngine.Object.FindObjectOfType<setMode>().OnClick("Tune");
+        org._Otogami_view_Mask.map_jump(1);
+        Host.RunSeconds(2);
+        Assert.Equal("", org.Otogami_name.text);
+        play.Onclick();
+        Host.RunSeconds(1);
+        Assert.Equal(new object[] { 100, "", "World" }, new object[] { U.stamina, O.My_Otogami_Name, SceneManager.GetActiveScene().name });
+        org._Otogami_view_Mask.icon_jump(0);
+        Host.RunSeconds(2);
+        U.stamina = 3;
+        play.Onclick();
+        Host.RunSeconds(1);
+        Assert.Equal("スタミナがありません。オトダマを1個消費してスタミナを全回復させますか？", buy.buy_massage.text);
+        Assert.True(buy.yes_button.activeSelf);
+        Assert.Equal(new object[] { 3, "World" }, new object[] { U.stamina, SceneManager.GetActiveScene().name });
+        U.stamina = 100;
+        play.Onclick();
+        RunUntil(() => SceneManager.GetActiveScene().name == "Main", "play scene");
+        Assert.Equal(95, U.stamina);
+        Assert.Equal(new object[] { 1, "ぴこ", "1", "ぴこ", 500, 100, 80, 3, 30, 100, "Texture/image/otogami/thum/1", "sprite_frame_0" },
+            new object[] { O.Enemy_Otogami_Number, O.Enemy_Otogami_Name, O.My_Otogami_ID, O.My_Otogami_Name, O.My_Stamina, O.My_Attack, O.My_Defence,
+                O.Otogami_Level, O.experience, O.max_experience, O.My_Icon_Pass, O.My_Icon_Frame_name });
+    }
+
+    [Fact]
+    public void LockRules_PreviousSongClearedInAnyModeOrStageBought()
+    {
+        Login();
+        World();
+        M.hard_clear_flag["1"] = 1;
+        M.standard_expert_clear_flag["2"] = 1;
+        Host.RunFrames(1);
+        Assert.Equal(new[] { false, false, false, true, true, true, true }, songs.Take(7).Select(s => s.lock_icon.enabled));
+        attach.Onselect("4");
+        Assert.Equal("", M.now_select_Music);
+        attach.Onselect("3");
+        Assert.Equal("3", M.now_select_Music);
+        M.Stage_purchase["2"] = 1;
+        Host.RunFrames(1);
+        Assert.Equal(new[] { false, true }, songs.Skip(5).Take(2).Select(s => s.lock_icon.enabled));
+        attach.Onselect("6");
+        Assert.Equal("6", M.now_select_Music);
+    }
+
+    [Fact]
+    public void CacheAge_IndexReusedUnderTenMinutesOrRefetched()
+    {
+        Login();
+        World();
+        M.Music_Title["1"] = "古い";
+        M.lastAcsses = DateTime.Now.AddMinutes(-9.9);
+        Host.LoadScene("World");
+        World();
+        Assert.Equal("古い", songs[0].this_title.text);
+        M.lastAcsses = DateTime.Now.AddMinutes(-10);
+        Host.LoadScene("World");
+        World();
+        Assert.Equal("サンプルソング", songs[0].this_title.text);
+        Assert.True((DateTime.Now - M.lastAcsses).TotalMinutes < 1);
+        M.Music_Title["1"] = "古い";
+        M.compoer.Clear();
+        Host.LoadScene("World");
+        World();
+        Assert.Equal("サンプルソング", songs[0].this_title.text);
+    }
+
+    [Fact]
+    public void Snapping_WeakDragReturnsPastHalfMovesOnAndPositivePositionsWrap()
+    {
+        Login();
+        World();
+        Drag(scroll, -300, 60);
+        Assert.Equal(0, scroll.crrent_world);
+        Assert.InRange(scroll.AnchoredPosition, -1f, 1f);
+        Drag(scroll, -1300, 60);
+        Assert.Equal(1, scroll.crrent_world);
+        Assert.InRange(scroll.AnchoredPosition, -2209f, -2207f);
+        Drag(scroll, 300, 6);
+        Assert.Equal(0, scroll.crrent_world);
+        Drag(scroll, 300, 6);
+        Assert.InRange(scroll.AnchoredPosition, 2207f, 2209f);
+        Assert.Equal(1, scroll.crrent_world);
+        Assert.Equal("うたかたの海", index.World_title.text);
+    }
+
+    [Fact]
+    public void SetLastAccess_RecoversWholePeriodsAndCarriesTheRest()
+    {
+        var s = Make<StaminaController>();
+        U.stamina = 50;
+        PlayerPrefs.SetInt("restStaminaTime", 100);
+        s.setLastAccess(1);
+        Assert.Equal(new[] { 50, 100 }, new[] { U.stamina, PlayerPrefs.GetInt("restStaminaTime") });
+        s.setLastAccess(650);
+        Assert.Equal(new[] { 52, 50 }, new[] { U.stamina, PlayerPrefs.GetInt("restStaminaTime") });
+        s.setLastAccess(370);
+        Assert.Equal(new[] { 54, 300 }, new[] { U.stamina, PlayerPrefs.GetInt("restStaminaTime") });
+        s.setLastAccess(30000);
+        Assert.Equal(new[] { 100, 300 }, new[] { U.stamina, PlayerPrefs.GetInt("restStaminaTime") });
+        s.setLastAccess(900);
+        Assert.Equal(100, U.stamina);
     }
 }
