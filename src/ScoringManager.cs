@@ -116,10 +116,10 @@ public class ScoringManager : MonoBehaviour{
 				timing [i].SetActive (false);
 			}
 
-			_Config.ScoreLabel.setnumber ((int)score);
+			_Config.ScoreLabel.setnumber ((int)System.Math.Round(score));
 			timing [decision].SetActive (true);
 			timingAnimation.Play ("TimingAnimation", 0, 0.0f);
-			_Config._Score_DATA.My_Score=(int)score;
+			_Config._Score_DATA.My_Score=(int)System.Math.Round(score);
 		} else {
 			_Config._Enemy.Enemy_NoteDecison (diffculty);
 			_Config._SkillManager.Skill_charge (decision);

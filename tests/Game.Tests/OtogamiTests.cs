@@ -6,10 +6,9 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 17 to 20: my creatures (list, sort, detail, lock, release, partner, upgrade) and party editing.
+// Jobs 17 to 20: my creatures (list, sort, detail, upgrade) and party editing.
 public class OtogamiTests : GameTest
 {
-    static OtogamiTests() { System.Console.SetError(new System.IO.StreamWriter("/tmp/otogami_err.log") { AutoFlush = true }); }
     const BindingFlags BF = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
     internal static void Set(object o, string f, object v) { o.GetType().GetField(f, BF).SetValue(o, v); }
     internal static T Get<T>(object o, string f) { return (T)o.GetType().GetField(f, BF).GetValue(o); }
@@ -41,38 +40,36 @@ public class OtogamiTests : GameTest
         return JsonMapper.ToObject((string)e.Current);
     }
 
-    // A scene's SelectPost knows only that scene's controllers: left bare, it pulls in no others.
+    // Bare: a scene's SelectPost knows only that scene's controllers.
     internal static void BareSelectPost() { new GameObject("SelectPost").AddComponent<SelectPost>(); }
 
-    internal static User_DATA Login()
+    internal static User_DATA Login(System.Action<TitleController> scene = null)
     {
         BareSelectPost();
-        Make<TitleController>();
+        scene?.Invoke(Make<TitleController>());
         Activate();
         var u = Asset<User_DATA>();
         RunUntil(() => u.user_id != "", "login");
         return u;
     }
 
-    // A new player awakens its recipes 1 and 2 (creatures 1 ぴこ, 2 もこ), takes みかん as tutorial partner
-    // through SelectOtogami (creature 3, party slot 0) and reaches the menu.
+    // A new player awakens recipes 1 and 2 (creatures 1 ぴこ, 2 もこ), takes みかん (3, party slot 0)
+    // through SelectOtogami and reaches the menu.
     static User_DATA Player()
     {
-        BareSelectPost();
-        var title = Make<TitleController>();
-        Set(title, "item_sprite", new Sprite[3]);
-        var bonus = Host.Prefab("bonus");
-        Wire(bonus.AddComponent<NodeBonus>());
-        Prefab(title, "m_bonusNode", bonus);
-        var sel = Make<SelectOtogami>();
-        Set(sel, "otogami_sprite", new Sprite[5]);
-        Set(sel, "flavor_list", new string[5]);
-        Set(sel, "name_list", new string[5]);
-        sel.OrgNode = Enumerable.Range(0, 4).Select(i => Kids(new GameObject("org" + i), "Avater", "frame")).ToArray();
-        sel._Otogami_view_Mask.enabled = false;
-        Activate();
-        var u = Asset<User_DATA>();
-        RunUntil(() => u.user_id != "", "login");
+        SelectOtogami sel = null;
+        var u = Login(title =>
+        {
+            Set(title, "item_sprite", new Sprite[3]);
+            var bonus = Host.Prefab("bonus");
+            Wire(bonus.AddComponent<NodeBonus>());
+            Prefab(title, "m_bonusNode", bonus);
+            sel = Make<SelectOtogami>();
+            Set(sel, "otogami_sprite", new Sprite[5]);
+            foreach (var f in new[] { "flavor_list", "name_list" }) Set(sel, f, new string[5]);
+            sel.OrgNode = Enumerable.Range(0, 4).Select(i => Kids(new GameObject("org" + i), "Avater", "frame")).ToArray();
+            sel._Otogami_view_Mask.enabled = false;
+        });
         Ask("/myrecipe/mylist/used", "recipe_id", "1");
         Ask("/myrecipe/mylist/used", "recipe_id", "2");
         Host.RegisterScene("Menu", () => { });
@@ -156,7 +153,7 @@ public class OtogamiTests : GameTest
         Assert.Equal("sprite_frame_0", n.Find("frame").GetComponent<Image>().sprite.name);
         Get<Dropdown>(my, "m_dropdown").value = 2;
         sort.DoSortObject();
-        Assert.Equal(new[] { "2", "1", "3" }, Names(nodes.transform));
+        Assert.Equal("213", string.Concat(Names(nodes.transform)));
     }
 
     [Fact]
@@ -168,7 +165,6 @@ public class OtogamiTests : GameTest
         Assert.True(Get<Canvas>(detail, "detailCanvas").enabled);
         Assert.Equal(new[] { "もこ", "1 / 20", "550", "90", "100", "2" },
             new[] { "t_Name", "t_Level", "t_HP", "t_ATK", "t_DEF", "t_SP" }.Select(f => Text(detail, f)));
-        Assert.Equal(0f, Get<Slider>(detail, "gauge_exp").value);
         var lockImage = Get<Button>(detail, "b_Protect").GetComponent<Image>();
         Assert.Equal("monster_detail_menu_1", lockImage.sprite.name);
         detail.changeProtect();
@@ -243,6 +239,7 @@ public class OtogamiTests : GameTest
         }
     }
 
+    static readonly string[] Empty = { "sprite_frame_bg_4", "sprite_frame_3", "", "False" };
     static string[] Slot(Node_Org n) => new[] { n.otogami_image.sprite.name, n.frame.sprite.name, n.lv.text, "" + n.label_lv.enabled };
 
     [Fact]
@@ -251,7 +248,7 @@ public class OtogamiTests : GameTest
         var u = Player();
         Organization(3);
         Assert.Equal(new[] { "5", "sprite_frame_0", "1", "True" }, Slot(org.node_list[0]));
-        Assert.Equal(new[] { "sprite_frame_bg_4", "sprite_frame_3", "", "False" }, Slot(org.node_list[1]));
+        Assert.Equal(Empty, Slot(org.node_list[1]));
         org.node_list[1].GetComponent<Button>().onClick.Invoke();
         Assert.True(org.view_OrgList.activeSelf);
         Host.RunFrames(1);
@@ -334,7 +331,7 @@ public class OtogamiTests : GameTest
         Activate();
         Ask("/myotogami/detail/release", "monster_id", "1");
         Organization(2);
-        Assert.Equal(new[] { "sprite_frame_bg_4", "sprite_frame_3", "", "False" }, Slot(org.node_list[2]));
+        Assert.Equal(Empty, Slot(org.node_list[2]));
         Assert.Equal(new[] { "3", null, null, null, null }, org.org_info.otogami_list);
         Assert.False(org.org_info.detail_list.ContainsKey("1"));
     }

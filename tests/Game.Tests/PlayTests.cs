@@ -116,20 +116,21 @@ public class PlayTests : GameTest
     [Fact]
     public void Play_EveryNoteOnTime_FullComboAndResult()
     {
-        Main("Normal");
+        Asset<MUSIC_DATA>().now_select_difficult = "EXPERT";
+        Main("Normal", "Expart/sample_songe");
         var gc = cfg._GameController;
         Assert.Equal("サンプルソング", gc.title.text);
-        Assert.Equal("NORMAL", gc.difficult.text);
+        Assert.Equal("EXPERT", gc.difficult.text);
         Play(() => cfg._MusicManager.music_is_playing);
         Assert.True(gc.game_label[0].activeSelf);
         Play(() => cfg._TimeManager.Music_Time > 6);
         Assert.InRange(cfg._Music_progress.fill.value, 0.4f, 0.5f);
         Play();
-        Assert.Equal(new[] { 16, 0, 0, 0, 0 }, S.My_Decision_Count);
+        Assert.Equal(new[] { 29, 0, 0, 0, 0 }, S.My_Decision_Count);
         Assert.Equal(1000000, S.My_Score);
         Assert.Equal("1000000", Shown(cfg.ScoreLabel));
-        Assert.Equal(16, S.Max_Combo);
-        Assert.Equal("16", Shown(cfg._ScoringManager.ComboLabel));
+        Assert.Equal(29, S.Max_Combo);
+        Assert.Equal("29", Shown(cfg._ScoringManager.ComboLabel));
         Assert.True(gc.game_label[1].activeSelf);
         Assert.False(gc.game_label[2].activeSelf);
         Assert.InRange(cfg._Music_progress.fill.value, 0.95f, 1f);
@@ -146,7 +147,7 @@ public class PlayTests : GameTest
         foreach (var i in new[] { 6, 12, 28 }) notes[i].skip = true;
         Play();
         Assert.Equal(new[] { 22, 1, 1, 1, 4 }, S.My_Decision_Count);
-        Assert.Equal((int)(1000000.0 / 29 * 23.4), S.My_Score);
+        Assert.Equal(806897, S.My_Score); // 1,000,000 / 29 * (22 + 0.7 + 0.5 + 0.2)
         Assert.Equal(7, S.Max_Combo);
         Assert.False(cfg._ScoringManager.fullcombflag);
         Assert.False(cfg._GameController.game_label[1].activeSelf);
@@ -168,7 +169,7 @@ public class PlayTests : GameTest
         Assert.Equal("2", Shown(sm.ComboLabel));
         Assert.Equal(3, S.Max_Combo);
         Assert.Equal(new[] { 8, 0, 1, 1, 1 }, S.My_Decision_Count);
-        Assert.Equal((int)(1000000.0 / 23 * 8.7), S.My_Score);
+        Assert.Equal(378261, S.My_Score); // 1,000,000 / 23 * (8 + 0.5 + 0.2)
         Assert.True(cfg._GameController.game_label.All(l => !l.activeSelf));
     }
 
@@ -208,7 +209,9 @@ public class PlayTests : GameTest
         Assert.False(cfg._AudioSource.isPlaying);
         Assert.Equal(t, cfg._TimeManager.Music_Time);
         gc.restart();
+        gc.waitPopup(gc.Pose);
         Play();
+        Assert.False(gc.Pose.activeSelf);
         Assert.Equal(1000000, S.My_Score);
         Assert.True(gc.game_label[1].activeSelf);
     }

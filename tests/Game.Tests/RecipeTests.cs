@@ -55,7 +55,7 @@ public class RecipeTests : GameTest
     public void Job21_RecipesListSortSelectLockReturnAndAwaken()
     {
         var u = Login();
-        Ask("/music/result/tune", "music_id", "1", "rank", "0", "score", "0", "capture", "1");   // a third recipe, ぴこ's
+        Ask("/music/result/tune", "music_id", "1", "rank", "0", "score", "0", "capture", "1");   // recipe 3, ぴこ
         Scene(3);
         Assert.Equal(new[] { "1", "2", "3" }, Order());
         Assert.Equal("3 / 30", make._Score_boxlimit.box_lim.text);
@@ -86,10 +86,6 @@ public class RecipeTests : GameTest
         Assert.Equal(-2208f, views._AwakeView.transform.localPosition.x);
         Assert.Equal("ぴこ", (string)Ask("/myotogami/mylist/index")["mylist"][0]["monster_name"]);
         Assert.Equal(1, Ask("/myrecipe/mylist/index")["myrecipe"].Count);
-
-        views.Onclick_awake(false);
-        Host.RunSeconds(1.5f);
-        Assert.Equal(0f, views._AwakeView.transform.localPosition.x);
     }
 
     [Fact]

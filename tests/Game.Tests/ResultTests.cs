@@ -7,7 +7,6 @@ using Xunit;
 
 public class ResultTests : GameTest
 {
-    public ResultTests() { System.Console.SetError(new System.IO.StreamWriter("/tmp/res_err.txt", true) { AutoFlush = true }); }
     static MUSIC_DATA M => Asset<MUSIC_DATA>();
     static Otogami_DATA O => Asset<Otogami_DATA>();
     static Score_DATA S => Asset<Score_DATA>();

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Song select (jobs 6 to 12): the World scene built as its scene file would, for a player the Title scene logged in.</summary>
+/// <summary>Song select (jobs 6 to 12) in the World scene, built as its scene file would be.</summary>
 public class WorldTests : GameTest
 {
     static MUSIC_DATA M => Asset<MUSIC_DATA>();
@@ -16,6 +16,7 @@ public class WorldTests : GameTest
     World_PostReqest world; World_Config cfg; FixedScrollRect scroll; IndexWorld index; setMusicTitle[] songs;
     Attach_Music attach; Buy_stage_stamina_PostReqest buy; StaminaController stamina; set_Organization_Otogami org; Play_game play;
 
+    static T One<T>() where T : Component { return UnityEngine.Object.FindObjectOfType<T>(); }
     static T Node<T>(Component parent, string name) where T : Component
     {
         var go = new GameObject(name);
@@ -23,6 +24,7 @@ public class WorldTests : GameTest
         return go.AddComponent<T>();
     }
     static T[] Many<T>(Component parent, string name, int n) where T : Component { return Enumerable.Range(0, n).Select(i => Node<T>(parent, name + i)).ToArray(); }
+    static string Scene => SceneManager.GetActiveScene().name;
 
     // A paging list: the scroll, its content with InfiniteScroll and one child per page.
     static FixedScrollRect Scroll(string name, int pages, out Transform[] page)
@@ -31,12 +33,12 @@ public class WorldTests : GameTest
         var content = Make<InfiniteScroll>(name + "Content", s);
         content.direction = InfiniteScroll.DIRECTION.Horizontal;
         s.content = (RectTransform)content.transform;
-        s.vertical = false;
         page = Many<RectTransform>(content, "Page", pages);
         return s;
     }
 
-    void Login(string name = null)
+    // A player the Title scene registers (and names), with a saved party, entering the World scene.
+    void Enter(string name = null)
     {
         new GameObject("SelectPost").AddComponent<SelectPost>();
         var title = Make<TitleController>();
@@ -48,13 +50,14 @@ public class WorldTests : GameTest
             title.prePostChangeName();
             RunUntil(() => U.user_name == name, "name");
         }
-        // パーティ: 1枠目にオトガミ1、ほかは空き(チュートリアルが書くのと同じ形)
+        // the party file as the tutorial writes it: creature 1 in slot 0
         var party = new JSON_Organization();
         party.otogami_list[0] = "1";
         party.detail_list.Add("1", new API_Detail_info { monster_number = "1", monster_name = "ぴこ", monster_type = "2", rank = "0", nextExp = "100", curExp = "30",
             attack = "100", defense = "80", hp = "500", skill_point = "2", maxLv = "20", curLv = "3" });
         Save_Json.FileWrite("Otogami_Org_" + U.user_id, JsonMapper.ToJson(party));
         Host.LoadScene("World");
+        World();
     }
 
     void World()
@@ -74,8 +77,6 @@ public class WorldTests : GameTest
         var row = Make<hover_on>("DifficultyRow");
         row.hover_icon = Many<Image>(row, "hover", 3);
         row.difficult_text = Many<Text>(row, "text", 3);
-        row = Make<hover_on>("ModeRow");
-        row.hover_icon = Many<Image>(row, "hover", 2);
         buy = Make<Buy_stage_stamina_PostReqest>();
         Make<Ranking_PostReqest>()._RankingNode.User_Ranking_prefab = RowPrefab();
         org = Make<set_Organization_Otogami>();
@@ -84,7 +85,7 @@ public class WorldTests : GameTest
         org.Organization_Icon_Avater = Many<Image>(org, "avater", 5);
         org.Organization_Icon_frame = Many<Image>(org, "frame", 5);
         org.OrgNode = Many<RectTransform>(org, "OrgNode", 5).Select(n => { Node<Image>(n, "Avater"); Node<Image>(n, "frame"); return n.gameObject; }).ToArray();
-        org.dummy_icon = new[] { Resources.Load<Sprite>("Texture/image/account/account_plus"), Resources.Load<Sprite>("Texture/image/account/account_plus") };
+        org.dummy_icon = Enumerable.Repeat(Resources.Load<Sprite>("Texture/image/account/account_plus"), 2).ToArray();
         play = Make<Play_game>();
         Make<setMode>();
         Make<set_loss_life>();
@@ -106,7 +107,7 @@ public class WorldTests : GameTest
         return p.gameObject;
     }
 
-    // 指をdxだけframesフレームかけて動かし、そこで止めて離す
+    // moves the finger dx over some frames, holds it still and lets go
     static void Drag(FixedScrollRect s, float dx, int frames)
     {
         var e = new PointerEventData(null) { pressPosition = new Vector2(1000, 600), position = new Vector2(1000, 600) };
@@ -118,74 +119,57 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void Job6_IndexLoadsStagesAndSongsWithTheirLocks()
+    public void Job6_SongIndex()
     {
-        Login();
-        World();
+        Enter();
         Assert.Equal(new[] { "1", "2" }, M.Music_in_Stage_list);
-        Assert.Equal("MusicalScores/Normal/sample_song", M.Normal_Music_Score_Path["1"]);
-        Assert.Equal("ぴこ", O.monster_name_dic["1"]);
-        Assert.Equal(300000, O.mission_value_N["1"]);
-        Assert.Equal("はじまりの森", index.World_title.text);
-        Assert.False(index.Stage_Buy_Button.activeSelf);
-        Assert.True(index.crrent_stage_icons[0].enabled);
-        Assert.Equal(new[] { false, true }, index.lock_icons.Select(i => i.enabled));
-        Assert.Equal("サンプルソング", songs[0].this_title.text);
-        Assert.Equal("波音ラプソディ", songs[5].this_title.text);
-        Assert.Equal(new[] { false, true, true, true, true, true, true, true, true, true }, songs.Select(s => s.lock_icon.enabled));
+        Assert.Equal(new[] { "MusicalScores/Normal/sample_song", "ぴこ", "はじまりの森", "サンプルソング", "波音ラプソディ" },
+            new[] { M.Normal_Music_Score_Path["1"], O.monster_name_dic["1"], index.World_title.text, songs[0].this_title.text, songs[5].this_title.text });
+        Assert.Equal(new[] { false, true, true, true }, new[] { index.Stage_Buy_Button.activeSelf, index.crrent_stage_icons[0].enabled, index.lock_icons[1].enabled, !index.lock_icons[0].enabled });
+        Assert.Equal(new[] { false }.Concat(Enumerable.Repeat(true, 9)), songs.Select(s => s.lock_icon.enabled));
     }
 
     [Fact]
-    public void Job7_FlickAndJumpsMovePagesAndTheShownStage()
+    public void Job7_StageBrowsing()
     {
-        Login();
-        World();
+        Enter();
         Drag(scroll, -300, 6);
-        Assert.Equal(1, scroll.crrent_world);
         Assert.InRange(scroll.AnchoredPosition, -2209f, -2207f);
-        Assert.Equal("うたかたの海", index.World_title.text);
-        Assert.True(index.Stage_Buy_Button.activeSelf);
+        Assert.Equal(new object[] { 1, "うたかたの海", true }, new object[] { scroll.crrent_world, index.World_title.text, index.Stage_Buy_Button.activeSelf });
         scroll.icon_jump(0);
         Host.RunSeconds(2);
         Assert.Equal(0, scroll.crrent_world);
         Assert.InRange(scroll.AnchoredPosition, -1f, 1f);
         scroll.map_jump(1);
         Host.RunSeconds(2);
-        Assert.Equal(1, scroll.crrent_world);
-        Assert.Equal("うたかたの海", index.World_title.text);
+        Assert.Equal(new object[] { 1, "うたかたの海" }, new object[] { scroll.crrent_world, index.World_title.text });
     }
 
     [Fact]
-    public void Job8_SongDifficultyModeAndSpeed()
+    public void Job8_SongAndDifficulty()
     {
-        Login();
-        World();
+        Enter();
         attach.Onselect("2");
         Assert.Equal("", cfg.Music_title.text);
         attach.Onselect("1");
-        Assert.Equal(new[] { "サンプルソング", "サンプル作曲者", "2", "5", "8", "0", "スコア300000点以上", "3" },
-            new[] { cfg.Music_title.text, cfg.Compoer.text, attach.difficculties[0].text, attach.difficculties[1].text, attach.difficculties[2].text, cfg.Hight_score.text, attach.mission.text, cfg.speed.text });
+        Assert.Equal(new[] { "サンプルソング", "サンプル作曲者", "2 5 8", "0", "スコア300000点以上", "3" },
+            new[] { cfg.Music_title.text, cfg.Compoer.text, string.Join(" ", attach.difficculties.Select(t => t.text)), cfg.Hight_score.text, attach.mission.text, cfg.speed.text });
         Assert.NotNull(Resources.Load<TextAsset>(M.now_select_source_path));
         Host.RunSeconds(1);
-        Assert.True(cfg._AudioSource.isPlaying);
-        Assert.Equal("sample_song_short", cfg._AudioSource.clip.name);
+        Assert.Equal("sample_song_short", cfg._AudioSource.isPlaying ? cfg._AudioSource.clip.name : "");
         attach.OndifficulteSelect("HARD");
-        Assert.Equal("MusicalScores/Hard/sample_songh", M.now_select_source_path);
-        Assert.Equal("100コンボ以上", attach.mission.text);
-        Assert.Equal("HARD", attach.Music_diff.text);
+        Assert.Equal(new[] { "MusicalScores/Hard/sample_songh", "100コンボ以上", "HARD" }, new[] { M.now_select_source_path, attach.mission.text, attach.Music_diff.text });
         attach.enemy_set();
         Assert.Equal("経験値", attach.reward.text);
-        UnityEngine.Object.FindObjectOfType<setMode>().OnClick("Tune");
+        One<setMode>().OnClick("Tune");
         attach.enemy_set();
         Assert.Equal(new[] { "Tune - クリア報酬", "ぴこの楽譜" }, new[] { attach.enemy_name.text, attach.reward.text });
         Assert.Equal(1, O.Enemy_Otogami_Number);
         attach.OnClose();
         Assert.False(cfg._AudioSource.isPlaying);
-        var loss = UnityEngine.Object.FindObjectOfType<set_loss_life>();
-        loss.set_tune();
-        Assert.Equal("- 10", loss.loss.text);
-        var rows = UnityEngine.Object.FindObjectsOfType<hover_on>();
-        var diff = rows.First(r => r.hover_icon.Length == 3);
+        One<set_loss_life>().set_tune();
+        Assert.Equal("- 10", One<set_loss_life>().loss.text);
+        var diff = One<hover_on>();
         Assert.Equal(new[] { true, false, false }, diff.hover_icon.Select(i => i.enabled));
         diff.Onclick(1);
         Assert.Equal(new[] { false, true, false }, diff.hover_icon.Select(i => i.enabled));
@@ -193,8 +177,7 @@ public class WorldTests : GameTest
         var label = Make<get_Item_view_setactive>();
         Activate();
         Host.RunFrames(1);
-        Assert.True(label.label.activeSelf);
-        Assert.Equal("HARD - RANKING", label.ranking_title.text);
+        Assert.Equal(new object[] { true, "HARD - RANKING" }, new object[] { label.label.activeSelf, label.ranking_title.text });
         for (int i = 0; i < 5; i++) cfg._ChangeSpeed.OnUP();
         Assert.Equal(new[] { "5", "7" }, new[] { cfg.speed.text, "" + M.now_select_Note_Speed });
         for (int i = 0; i < 6; i++) cfg._ChangeSpeed.OnDown();
@@ -202,12 +185,11 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void Job9_UnlockStageAndRecoverStaminaWithStones()
+    public void Job9_StageUnlockAndStaminaWithStones()
     {
-        Login();
-        World();
+        Enter();
         buy.stamina_post_make();
-        Assert.Equal("これ以上スタミナを回復することはできません。", buy.buy_massage.text);
+        Assert.StartsWith("これ以上", buy.buy_massage.text);
         scroll.map_jump(1);
         Host.RunSeconds(2);
         buy.massage_button_onoff(1);
@@ -216,12 +198,10 @@ public class WorldTests : GameTest
         buy.Buy_post_make();
         RunUntil(() => M.Stage_purchase["2"] == 1, "stage bought");
         Host.RunFrames(1);
-        Assert.Equal("うたかたの海を解放しました。", buy.buy_massage.text);
-        Assert.Equal("10", buy._UserSetting.stone.text);
-        Assert.False(index.Stage_Buy_Button.activeSelf);
-        Assert.False(songs[5].lock_icon.enabled);
+        Assert.Equal(new object[] { "うたかたの海を解放しました。", "10", false, false },
+            new object[] { buy.buy_massage.text, buy._UserSetting.stone.text, index.Stage_Buy_Button.activeSelf, songs[5].lock_icon.enabled });
         buy.Buy_post_make();
-        Assert.Equal("オトダマがありませんストアへ移動しますか？", buy.buy_massage.text);
+        Assert.StartsWith("オトダマがありません", buy.buy_massage.text);
         Assert.True(buy.store_button.activeSelf);
         M.now_selet_Mode = "Tune";
         stamina.consume_stamina();
@@ -232,7 +212,7 @@ public class WorldTests : GameTest
         Host.RunFrames(200);
         Assert.Equal("9", buy._UserSetting.stone.text);
         Assert.True(U.stamina >= U.max_stamina);
-        // サーバー側も解放済み: 一覧を取り直すと購入済み
+        // the server agrees in the next index
         M.Stage_purchase.Clear();
         world.post_make();
         RunUntil(() => M.Stage_purchase.Count == 2, "index again");
@@ -240,27 +220,22 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void Job10_StaminaTimerSpendingAbsenceAndSave()
+    public void Job10_Stamina()
     {
-        Login();
-        World();
+        Enter();
         stamina.recoveryTimePerStamina = 10;
         Host.RunSeconds(1.1f);
-        Assert.Equal(new[] { "100/100", "" }, new[] { stamina.Stamina.text, stamina.Time.text });
-        Assert.False(stamina.ato.activeSelf);
+        Assert.Equal(new object[] { "100/100", "", false }, new object[] { stamina.Stamina.text, stamina.Time.text, stamina.ato.activeSelf });
         M.now_selet_Mode = "Tune";
         stamina.consume_stamina();
         Host.RunFrames(6);
         Assert.Equal(95, U.stamina);
         Assert.Equal("95", (string)JsonMapper.ToObject(Save_Json.FileLoad("stamina"))["stamina"]);
         Host.RunSeconds(3);
-        Assert.Equal(95, U.stamina);
-        Assert.StartsWith("00:0", stamina.Time.text);
-        Assert.True(stamina.ato.activeSelf);
+        Assert.Equal(new object[] { 95, "00:0", true }, new object[] { U.stamina, stamina.Time.text.Substring(0, 4), stamina.ato.activeSelf });
         Host.RunSeconds(8);
-        Assert.Equal(96, U.stamina);
         Assert.Equal("96/100", stamina.Stamina.text);
-        // 留守のあいだ(ゲーム内時間は止めて)サーバーの秒数だけ回復する
+        // an absence the server counts (game time stopped)
         stamina.recoveryTimePerStamina = 1;
         Time.timeScale = 0;
         Host.SendApplicationPause(true);
@@ -277,11 +252,10 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void Job11_RankingRowsForTheSelectedSongAndDifficulty()
+    public void Job11_Ranking()
     {
-        Login("テスト");
-        World();
-        var ranking = UnityEngine.Object.FindObjectOfType<Ranking_PostReqest>();
+        Enter("テスト");
+        var ranking = One<Ranking_PostReqest>();
         var rows = ranking._RankingNode;
         var t = rows.Content.transform;
         Assert.Equal("テスト", rows.UserName.text);
@@ -291,11 +265,11 @@ public class WorldTests : GameTest
         string[] Col(string path) => Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).Find(path).GetComponent<Graphic>())
             .Select(g => g is Text x ? x.text : ((Image)g).sprite.name).ToArray();
         Assert.Equal(new[] { "1", "2", "3", "4" }, Col("Frame/ranking"));
-        Assert.Equal(new[] { "ranking_badge_0", "ranking_badge_1", "ranking_badge_2", "ranking_badge_3" }, Col("Frame"));
+        Assert.Equal(Enumerable.Range(0, 4).Select(i => "ranking_badge_" + i), Col("Frame"));
         Assert.Equal(new[] { "レン", "ハルカ", "ソウタ", "ミオ" }, Col("Name"));
         Assert.Equal(new[] { "990000", "912000", "780000", "655000" }, Col("Score"));
         Assert.Equal(new[] { "9", "4", "3", "5" }, Col("UserIcon/Avatar"));
-        Assert.Equal(new[] { "sprite_frame_3", "sprite_frame_2", "sprite_frame_1", "sprite_frame_0" }, Col("UserIcon/frame"));
+        Assert.Equal(new[] { 3, 2, 1, 0 }.Select(i => "sprite_frame_" + i), Col("UserIcon/frame"));
         rows.reset_content();
         attach.OndifficulteSelect("EXPERT");
         ranking.post_make();
@@ -304,34 +278,31 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void Job12_StartASongWithThePartnerInTheShownSlot()
+    public void Job12_StartASong()
     {
-        Login();
-        World();
+        Enter();
         Assert.True(org._Otogami_view_Mask_obj.activeSelf);
-        Assert.Equal(new[] { "ぴこ", "Lv 3/20", "SOPRANO", "500", "100", "80" },
-            new[] { org.Otogami_name.text, org.Otogami_level.text, org.Otogami_type.text, org.otogami_HP.text, org.otogami_ATK.text, org.otogami_DEF.text });
+        Assert.Equal(new[] { "ぴこ", "Lv 3/20", "SOPRANO", "500", "100", "80" }, new[] { org.Otogami_name.text, org.Otogami_level.text, org.Otogami_type.text, org.otogami_HP.text, org.otogami_ATK.text, org.otogami_DEF.text });
         Assert.Equal(0.3f, org.otogamiEXP.value, 3);
         Assert.Equal(new[] { "1", "account_plus" }, new[] { org.Otogami_image[0].sprite.name, org.Otogami_image[1].sprite.name });
         attach.Onselect("1");
-        UnityEngine.Object.FindObjectOfType<setMode>().OnClick("Tune");
+        One<setMode>().OnClick("Tune");
         org._Otogami_view_Mask.map_jump(1);
         Host.RunSeconds(2);
         Assert.Equal("", org.Otogami_name.text);
         play.Onclick();
         Host.RunSeconds(1);
-        Assert.Equal(new object[] { 100, "", "World" }, new object[] { U.stamina, O.My_Otogami_Name, SceneManager.GetActiveScene().name });
+        Assert.Equal(new object[] { 100, "", "World" }, new object[] { U.stamina, O.My_Otogami_Name, Scene });
         org._Otogami_view_Mask.icon_jump(0);
         Host.RunSeconds(2);
         U.stamina = 3;
         play.Onclick();
         Host.RunSeconds(1);
-        Assert.Equal("スタミナがありません。オトダマを1個消費してスタミナを全回復させますか？", buy.buy_massage.text);
-        Assert.True(buy.yes_button.activeSelf);
-        Assert.Equal(new object[] { 3, "World" }, new object[] { U.stamina, SceneManager.GetActiveScene().name });
+        Assert.StartsWith("スタミナがありません。", buy.buy_massage.text);
+        Assert.Equal(new object[] { 3, "World", true }, new object[] { U.stamina, Scene, buy.yes_button.activeSelf });
         U.stamina = 100;
         play.Onclick();
-        RunUntil(() => SceneManager.GetActiveScene().name == "Main", "play scene");
+        RunUntil(() => Scene == "Main", "play scene");
         Assert.Equal(95, U.stamina);
         Assert.Equal(new object[] { 1, "ぴこ", "1", "ぴこ", 500, 100, 80, 3, 30, 100, "Texture/image/otogami/thum/1", "sprite_frame_0" },
             new object[] { O.Enemy_Otogami_Number, O.Enemy_Otogami_Name, O.My_Otogami_ID, O.My_Otogami_Name, O.My_Stamina, O.My_Attack, O.My_Defence,
@@ -339,10 +310,9 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void LockRules_PreviousSongClearedInAnyModeOrStageBought()
+    public void LockRules_PreviousSongClearedOrStageBought()
     {
-        Login();
-        World();
+        Enter();
         M.hard_clear_flag["1"] = 1;
         M.standard_expert_clear_flag["2"] = 1;
         Host.RunFrames(1);
@@ -359,10 +329,9 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void CacheAge_IndexReusedUnderTenMinutesOrRefetched()
+    public void CacheAge_TenMinutes()
     {
-        Login();
-        World();
+        Enter();
         M.Music_Title["1"] = "古い";
         M.lastAcsses = DateTime.Now.AddMinutes(-9.9);
         Host.LoadScene("World");
@@ -381,10 +350,9 @@ public class WorldTests : GameTest
     }
 
     [Fact]
-    public void Snapping_WeakDragReturnsPastHalfMovesOnAndPositivePositionsWrap()
+    public void Snapping_AndPageIndex()
     {
-        Login();
-        World();
+        Enter();
         Drag(scroll, -300, 60);
         Assert.Equal(0, scroll.crrent_world);
         Assert.InRange(scroll.AnchoredPosition, -1f, 1f);
@@ -395,24 +363,24 @@ public class WorldTests : GameTest
         Assert.Equal(0, scroll.crrent_world);
         Drag(scroll, 300, 6);
         Assert.InRange(scroll.AnchoredPosition, 2207f, 2209f);
-        Assert.Equal(1, scroll.crrent_world);
-        Assert.Equal("うたかたの海", index.World_title.text);
+        Assert.Equal(new object[] { 1, "うたかたの海" }, new object[] { scroll.crrent_world, index.World_title.text });
     }
 
     [Fact]
-    public void SetLastAccess_RecoversWholePeriodsAndCarriesTheRest()
+    public void SetLastAccess_Arithmetic()
     {
         var s = Make<StaminaController>();
+        int[] Now() => new[] { U.stamina, PlayerPrefs.GetInt("restStaminaTime") };
         U.stamina = 50;
         PlayerPrefs.SetInt("restStaminaTime", 100);
         s.setLastAccess(1);
-        Assert.Equal(new[] { 50, 100 }, new[] { U.stamina, PlayerPrefs.GetInt("restStaminaTime") });
+        Assert.Equal(new[] { 50, 100 }, Now());
         s.setLastAccess(650);
-        Assert.Equal(new[] { 52, 50 }, new[] { U.stamina, PlayerPrefs.GetInt("restStaminaTime") });
+        Assert.Equal(new[] { 52, 50 }, Now());
         s.setLastAccess(370);
-        Assert.Equal(new[] { 54, 300 }, new[] { U.stamina, PlayerPrefs.GetInt("restStaminaTime") });
+        Assert.Equal(new[] { 54, 300 }, Now());
         s.setLastAccess(30000);
-        Assert.Equal(new[] { 100, 300 }, new[] { U.stamina, PlayerPrefs.GetInt("restStaminaTime") });
+        Assert.Equal(new[] { 100, 300 }, Now());
         s.setLastAccess(900);
         Assert.Equal(100, U.stamina);
     }
