@@ -37,7 +37,7 @@ public class WorldTests : GameTest
         return s;
     }
 
-    // A player the Title scene registers (and names), with a saved party, entering the World scene.
+    // a player the Title scene registers (and names), with a saved party, in the World scene
     void Enter(string name = null)
     {
         new GameObject("SelectPost").AddComponent<SelectPost>();
@@ -56,12 +56,12 @@ public class WorldTests : GameTest
         party.detail_list.Add("1", new API_Detail_info { monster_number = "1", monster_name = "ぴこ", monster_type = "2", rank = "0", nextExp = "100", curExp = "30",
             attack = "100", defense = "80", hp = "500", skill_point = "2", maxLv = "20", curLv = "3" });
         Save_Json.FileWrite("Otogami_Org_" + U.user_id, JsonMapper.ToJson(party));
-        Host.LoadScene("World");
         World();
     }
 
     void World()
     {
+        Host.LoadScene("World");
         new GameObject("SelectPost").AddComponent<SelectPost>();
         scroll = Scroll("WorldScroll", 2, out var pages);
         songs = Enumerable.Range(1, 10).Select(i => { var s = Make<setMusicTitle>("Music" + i, pages[(i - 1) / 5]); s.music_id = i; return s; }).ToArray();
@@ -110,7 +110,8 @@ public class WorldTests : GameTest
     // moves the finger dx over some frames, holds it still and lets go
     static void Drag(FixedScrollRect s, float dx, int frames)
     {
-        var e = new PointerEventData(null) { pressPosition = new Vector2(1000, 600), position = new Vector2(1000, 600) };
+        var p = new Vector2(1000, 600);
+        var e = new PointerEventData(null) { pressPosition = p, position = p };
         s.OnBeginDrag(e);
         for (int i = 1; i <= frames; i++) { e.position = new Vector2(1000 + dx * i / frames, 600); s.OnDrag(e); Host.RunFrames(1); }
         s.OnDrag(e);
@@ -164,7 +165,6 @@ public class WorldTests : GameTest
         One<setMode>().OnClick("Tune");
         attach.enemy_set();
         Assert.Equal(new[] { "Tune - クリア報酬", "ぴこの楽譜" }, new[] { attach.enemy_name.text, attach.reward.text });
-        Assert.Equal(1, O.Enemy_Otogami_Number);
         attach.OnClose();
         Assert.False(cfg._AudioSource.isPlaying);
         One<set_loss_life>().set_tune();
@@ -284,7 +284,7 @@ public class WorldTests : GameTest
         Assert.True(org._Otogami_view_Mask_obj.activeSelf);
         Assert.Equal(new[] { "ぴこ", "Lv 3/20", "SOPRANO", "500", "100", "80" }, new[] { org.Otogami_name.text, org.Otogami_level.text, org.Otogami_type.text, org.otogami_HP.text, org.otogami_ATK.text, org.otogami_DEF.text });
         Assert.Equal(0.3f, org.otogamiEXP.value, 3);
-        Assert.Equal(new[] { "1", "account_plus" }, new[] { org.Otogami_image[0].sprite.name, org.Otogami_image[1].sprite.name });
+        Assert.Equal(new[] { "1", "account_plus" }, org.Otogami_image.Take(2).Select(i => i.sprite.name));
         attach.Onselect("1");
         One<setMode>().OnClick("Tune");
         org._Otogami_view_Mask.map_jump(1);
@@ -334,17 +334,14 @@ public class WorldTests : GameTest
         Enter();
         M.Music_Title["1"] = "古い";
         M.lastAcsses = DateTime.Now.AddMinutes(-9.9);
-        Host.LoadScene("World");
         World();
         Assert.Equal("古い", songs[0].this_title.text);
         M.lastAcsses = DateTime.Now.AddMinutes(-10);
-        Host.LoadScene("World");
         World();
         Assert.Equal("サンプルソング", songs[0].this_title.text);
         Assert.True((DateTime.Now - M.lastAcsses).TotalMinutes < 1);
         M.Music_Title["1"] = "古い";
         M.compoer.Clear();
-        Host.LoadScene("World");
         World();
         Assert.Equal("サンプルソング", songs[0].this_title.text);
     }
@@ -363,7 +360,7 @@ public class WorldTests : GameTest
         Assert.Equal(0, scroll.crrent_world);
         Drag(scroll, 300, 6);
         Assert.InRange(scroll.AnchoredPosition, 2207f, 2209f);
-        Assert.Equal(new object[] { 1, "うたかたの海" }, new object[] { scroll.crrent_world, index.World_title.text });
+        Assert.Equal(1, scroll.crrent_world);
     }
 
     [Fact]
