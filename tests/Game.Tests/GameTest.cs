@@ -45,7 +45,11 @@ public abstract class GameTest : IDisposable
         var p = Process.Start(psi);
         AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { p.Kill(); } catch (InvalidOperationException) { } };
         for (string line; (line = p.StandardOutput.ReadLine()) != null;)
-            if (line.Contains("http://")) return line.Substring(line.IndexOf("http://")).Trim().TrimEnd('/');
+            if (line.Contains("http://"))
+            {
+                new System.Threading.Thread(() => p.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
+                return line.Substring(line.IndexOf("http://")).Trim().TrimEnd('/');
+            }
         throw new InvalidOperationException("the stand-in game server did not start");
     }
 

@@ -40,13 +40,14 @@ public class OtogamiTests : GameTest
         return JsonMapper.ToObject((string)e.Current);
     }
 
-    // Bare: a scene's SelectPost knows only that scene's controllers.
+    // Bare: a scene's SelectPost knows only its scene's controllers.
     internal static void BareSelectPost() { new GameObject("SelectPost").AddComponent<SelectPost>(); }
 
     internal static User_DATA Login(System.Action<TitleController> scene = null)
     {
         BareSelectPost();
-        scene?.Invoke(Make<TitleController>());
+        var t = Make<TitleController>();
+        scene?.Invoke(t);
         Activate();
         var u = Asset<User_DATA>();
         RunUntil(() => u.user_id != "", "login");
