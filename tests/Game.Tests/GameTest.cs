@@ -38,6 +38,9 @@ public abstract class GameTest : IDisposable
         try { Directory.Delete(dataDir, true); } catch (IOException) { }
     }
 
+    /// <summary>A stand-in server of this test's own, for a test that reads what every player did (rankings).</summary>
+    protected static void OwnServer() { Environment.SetEnvironmentVariable("GAME_SERVER", StartServer()); }
+
     static string StartServer()
     {
         var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + "\" 0")

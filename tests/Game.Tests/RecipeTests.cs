@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static OtogamiTests;
 
-// Job 21: recipes (list, sort, select, awaken, return, lock).
+// Job 21: recipes: list, sort, select, awaken, return, lock.
 public class RecipeTests : GameTest
 {
     Make_Node_Score make;
@@ -89,7 +89,7 @@ public class RecipeTests : GameTest
     }
 
     [Fact]
-    public void AwakenNeedsFragmentsReturnNeedsUnlockedBoxTurnsRedWhenOver()
+    public void FewFragmentsLockedReturnAndBoxLimitColour()
     {
         var u = Login();
         Scene(2);

@@ -254,6 +254,7 @@ public class WorldTests : GameTest
     [Fact]
     public void Job11_Ranking()
     {
+        OwnServer();
         Enter("テスト");
         var ranking = One<Ranking_PostReqest>();
         var rows = ranking._RankingNode;
