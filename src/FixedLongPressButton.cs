@@ -1,45 +1,14 @@
 /*
- * Button in a FixedScrollRect list that fires onLongPress when it is held for longPressTime seconds.
- * While held it asks the scroll each frame whether the list is being dragged; a drag ends the press,
- * as does letting go or the scroll's EndPress when the drag is over.
+ * Button in a FixedScrollRect list that fires onLongPress when it is held for longPressTime seconds;
+ * it asks its FixedScrollRect whether the list is being dragged, otherwise it is a LongPressButton.
  */
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
-public class FixedLongPressButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
+public class FixedLongPressButton : LongPressButton {
 
-	public FixedScrollRect scroll;
-	public float longPressTime = 0.5f;
-	public UnityEvent onLongPress = new UnityEvent();
+	public new FixedScrollRect scroll;
 
-	private bool isPressed;
-	private float pressTime;
-
-	public void OnPointerDown(PointerEventData eventData) {
-		isPressed = true;
-		pressTime = 0;
-	}
-
-	public void OnPointerUp(PointerEventData eventData) {
-		isPressed = false;
-	}
-
-	public void EndPress(Vector2 position) {
-		isPressed = false;
-	}
-
-	void Update() {
-		if (!isPressed) return;
-		//リストをドラッグ中ならプレスをやめる
-		if (scroll.CheckPressedStill(this)) {
-			isPressed = false;
-			return;
-		}
-		pressTime += Time.deltaTime;
-		if (pressTime >= longPressTime) {
-			isPressed = false;
-			onLongPress.Invoke();
-		}
+	protected override bool Dragging() {
+		return scroll.CheckPressedStill(this);
 	}
 }

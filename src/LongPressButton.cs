@@ -29,10 +29,14 @@ public class LongPressButton : MonoBehaviour, IPointerDownHandler, IPointerUpHan
 		isPressed = false;
 	}
 
+	protected virtual bool Dragging() {
+		return scroll.CheckPressedStill(this);
+	}
+
 	void Update() {
 		if (!isPressed) return;
 		//リストをドラッグ中ならプレスをやめる
-		if (scroll.CheckPressedStill(this)) {
+		if (Dragging()) {
 			isPressed = false;
 			return;
 		}
