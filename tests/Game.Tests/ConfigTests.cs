@@ -16,28 +16,6 @@ public class ConfigTests : GameTest
 
     public ConfigTests() { Twitter.LogOut(); FB.LogOut(); }
 
-    static GameObject Obj(string name, Component parent, bool active = true)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        go.SetActive(active);
-        return go;
-    }
-    static T Add<T>(string name, Component parent) where T : Component { return Obj(name, parent).AddComponent<T>(); }
-
-    // A closed popup (scale 0) with its own tweens and Background/message.
-    static Popups Popup(string name)
-    {
-        var p = Make<Popups>(name);
-        p.open = Add<TweenScale>("open", p);
-        p.open.to = Vector3.one;
-        p.open.duration = 0.1f;
-        p.close = Add<TweenScale>("close", p);
-        p.transform.localScale = Vector3.zero;
-        Add<Text>("message", Obj("Background", p).transform);
-        return p;
-    }
-    static string Message(Popups p) { return p.transform.Find("Background/message").GetComponent<Text>().text; }
 
     // A new player registered through TitleController; gives the Retry popup.
     static Popups Login(string name = null)
@@ -263,7 +241,8 @@ public class ConfigTests : GameTest
         var fb = Make<Facebook_login>();
         var link = tw._profile_link_Post;
         link.nowLoading.SetActive(false);
-        link.buttons = new[] { Obj("Logout", link, false), Obj("Twitter", link), Obj("Facebook", link) };
+        link.buttons = new[] { Obj("Logout", link), Obj("Twitter", link), Obj("Facebook", link) };
+        link.buttons[0].SetActive(false);
         Activate();
         var sp = Object.FindObjectOfType<SelectPost>();
         int last = sp.last_post;

@@ -19,36 +19,6 @@ public class ErrorTests : GameTest
     static User_DATA User => Asset<User_DATA>();
     int status;
 
-    static GameObject Obj(string name, Component parent, params Type[] types)
-    {
-        var go = new GameObject(name, types);
-        go.transform.SetParent(parent.transform, false);
-        return go;
-    }
-    static T Add<T>(string name, Component parent) where T : Component { return Obj(name, parent).AddComponent<T>(); }
-
-    // A popup as the scene has it: closed, its own tweens, Background/message; the Retry popup also
-    // has the return and Retry buttons and the hidden store button.
-    static Popups Popup(string name)
-    {
-        var p = Make<Popups>(name);
-        p.open = Add<TweenScale>("open", p);
-        p.open.to = Vector3.one;
-        p.open.duration = 0.1f;
-        p.close = Add<TweenScale>("close", p);
-        p.transform.localScale = Vector3.zero;
-        var bg = Obj("Background", p).transform;
-        Add<Text>("message", bg);
-        if (name != "Retry") return p;
-        Add<Button>("return", bg);
-        Add<Button>("Retry", bg);
-        var store = Add<Button>("AppGoogleStore", bg);
-        store.onClick.AddListener(store.gameObject.AddComponent<OpenAppGoogleStore>().Onclick);
-        store.gameObject.SetActive(false);
-        return p;
-    }
-    static GameObject Bg(Popups p, string name) { return p.transform.Find("Background/" + name).gameObject; }
-    static string Message(Popups p) { return Bg(p, "message").GetComponent<Text>().text; }
 
     // A scene with its SelectPost, the Retry popup, a player registered through TitleController and
     // the serial code screen; the Retry button calls SelectPost.retry.

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -145,6 +146,37 @@ public abstract class GameTest : IDisposable
         else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
         else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
     }
+
+    public static GameObject Obj(string name, Component parent, params Type[] types)
+    {
+        var go = new GameObject(name, types);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+    public static T Add<T>(string name, Component parent) where T : Component { return Obj(name, parent).AddComponent<T>(); }
+
+    // A popup as the scene has it: closed, its own tweens, Background/message; the Retry popup also
+    // has the return and Retry buttons and the hidden store button.
+    public static Popups Popup(string name)
+    {
+        var p = Make<Popups>(name);
+        p.open = Add<TweenScale>("open", p);
+        p.open.to = Vector3.one;
+        p.open.duration = 0.1f;
+        p.close = Add<TweenScale>("close", p);
+        p.transform.localScale = Vector3.zero;
+        var bg = Obj("Background", p).transform;
+        Add<Text>("message", bg);
+        if (name != "Retry") return p;
+        Add<Button>("return", bg);
+        Add<Button>("Retry", bg);
+        var store = Add<Button>("AppGoogleStore", bg);
+        store.onClick.AddListener(store.gameObject.AddComponent<OpenAppGoogleStore>().Onclick);
+        store.gameObject.SetActive(false);
+        return p;
+    }
+    public static GameObject Bg(Popups p, string name) { return p.transform.Find("Background/" + name).gameObject; }
+    public static string Message(Popups p) { return Bg(p, "message").GetComponent<Text>().text; }
 
     /// <summary>Runs frames until the condition holds, failing the test when it never does.</summary>
     public static void RunUntil(Func<bool> done, string what, float wallSeconds = 20f)
