@@ -285,7 +285,7 @@ public class StaminaController : MonoBehaviour {
         saveStamina = _User_DATA.stamina;
 
         Dictionary<string, string> dic = new Dictionary<string, string>{
-                { "stamina", "" + saveStamina }
+                { "stamina", "" + saveStamina }, { "exp", "" + _User_DATA.experience }
             };
         string dic_string = JsonMapper.ToJson(dic);
         Save_Json.FileWrite("stamina", dic_string);

@@ -227,10 +227,13 @@ public class WorldTests : GameTest
         Host.RunSeconds(1.1f);
         Assert.Equal(new object[] { "100/100", "", false }, new object[] { stamina.Stamina.text, stamina.Time.text, stamina.ato.activeSelf });
         M.now_selet_Mode = "Tune";
+        U.experience = 40;
         stamina.consume_stamina();
         Host.RunFrames(6);
         Assert.Equal(95, U.stamina);
-        Assert.Equal("95", (string)JsonMapper.ToObject(Save_Json.FileLoad("stamina"))["stamina"]);
+        var spent = JsonMapper.ToObject(Save_Json.FileLoad("stamina"));
+        Assert.Equal(new[] { "95", "40" }, new[] { (string)spent["stamina"], (string)spent["exp"] });
+        U.experience = 0;
         Host.RunSeconds(3);
         Assert.Equal(new object[] { 95, "00:0", true }, new object[] { U.stamina, stamina.Time.text.Substring(0, 4), stamina.ato.activeSelf });
         Host.RunSeconds(8);
