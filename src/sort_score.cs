@@ -28,6 +28,7 @@ public class sort_score : MonoBehaviour
                 list = SortDictionary.SortDictInt(this._Otogami_Score_DATA.cost);
                 break;
         }
+        list = list.FindAll(id => this._Otogami_Score_DATA.sort_otogami_id.Contains(id));
         base.StartCoroutine(this.wait(list));
     }
 

@@ -55,13 +55,12 @@ public class RecipeTests : GameTest
     public void Job21_RecipesListSortSelectLockReturnAndAwaken()
     {
         var u = Login();
-        Ask("/music/result/tune", "music_id", "1", "rank", "0", "score", "0", "capture", "1");   // recipe 3, ぴこ
-        Scene(3);
-        Assert.Equal(new[] { "1", "2", "3" }, Order());
-        Assert.Equal("3 / 30", make._Score_boxlimit.box_lim.text);
-        sort._Sort_Dropdown.value = 1;
-        sort.OnSort();
-        RunUntil(() => string.Concat(Order()) == "132", "sorted by number");
+        Ask("/music/result/tune", "music_id", "4", "rank", "0", "score", "0", "capture", "1");   // recipe 3, りん (number 4, cost 8)
+        Ask("/music/result/tune", "music_id", "3", "rank", "0", "score", "0", "capture", "1");   // recipe 4, ざざ (number 3, cost 5)
+        Scene(4);
+        Assert.Equal(new[] { "1", "2", "3", "4" }, Order());
+        Assert.Equal("4 / 30", make._Score_boxlimit.box_lim.text);
+        Sort(1, "1243");
 
         Select("2");
         Assert.Same(Tex("otogami/otogami_score/2"), data.Otogami_score.sprite);
@@ -74,18 +73,29 @@ public class RecipeTests : GameTest
         RunUntil(() => data.lock_Icon.sprite.name == "monster_detail_menu_1", "unlocked");
         int money = u.money;
         sale.post_make();
-        RunUntil(() => string.Concat(Order()) == "13", "returned");
+        RunUntil(() => string.Concat(Order()) == "134", "returned");
         Assert.Equal(money + 100, u.money);
 
         Select("1");
         awake.post_make();
         RunUntil(() => awake._Awake_anime.return_button.activeSelf, "awakened");
         Assert.Equal(7, u.piece);
-        Assert.Equal(new[] { "3" }, Order());
+        Assert.Equal(new[] { "3", "4" }, Order());
         Assert.Same(Tex("otogami/icon/1"), awake._Awake_anime.Otogami_image.sprite);
         Assert.Equal(-2208f, views._AwakeView.transform.localPosition.x);
         Assert.Equal("ぴこ", (string)Ask("/myotogami/mylist/index")["mylist"][0]["monster_name"]);
-        Assert.Equal(1, Ask("/myrecipe/mylist/index")["myrecipe"].Count);
+        Assert.Equal(2, Ask("/myrecipe/mylist/index")["myrecipe"].Count);
+        // a sort lists only the recipes still held, in its key's order
+        Sort(1, "43");
+        Sort(0, "34");
+        Sort(2, "43");
+    }
+
+    void Sort(int key, string order)
+    {
+        sort._Sort_Dropdown.value = key;
+        sort.OnSort();
+        RunUntil(() => string.Concat(Order()) == order, "sorted by key " + key);
     }
 
     [Fact]
