@@ -35,6 +35,7 @@ public class ScoringManager : MonoBehaviour{
 	void Awake () {
 		comboAnimator = comboObj.GetComponent<Animator> ();
 		_Config._Score_DATA.Max_Combo = 0;
+		_Config._Score_DATA.My_Score = 0;
 		comboObj.SetActive (false);
 		for(int i = 0;i < _Config._Score_DATA.My_Decision_Count.Length;i ++){
 			_Config._Score_DATA.My_Decision_Count[i]=0;

@@ -219,6 +219,7 @@ public class PlayTests : GameTest
     [Fact]
     public void Battle_DecisionsMoveGaugeHpAndSkill()
     {
+        S.My_Score = 790909;   // the last play's score, which the battle must not send as its own
         Main("Buttle", "Expart/sample_songe");
         notes[6].skip = true;
         Assert.False(cfg._GameController.Noemal.activeSelf);
