@@ -92,7 +92,7 @@ class Recipe { public string Id, Num, Protect = "0", Reg; }
 
 class User
 {
-    public string Id, Key, Code, Device, Name = "", LastLogin = "", BonusDay = "", Partner = "";
+    public string Id, Key, Code, Device, Name = "", LastLogin = "0", BonusDay = "", Partner = "";
     public int Rank, Exp, Money, Stone, Piece, BoxLimit, Stamina, MaxStamina, NextPresent, NextMon, NextRecipe;
     public DateTime StaminaAt = DateTime.Now;
     public DateTime? Inactive;
@@ -174,7 +174,6 @@ class GameServer
         {
             if (!users.TryGetValue(f.TryGetValue("user_id", out var id) ? id : userId, out var player) || player.Key != (f.TryGetValue("common_key", out var k) ? k : key))
                 return Fail("アカウント情報が見つかりません。");
-            player.LastLogin = Now();
             return Ok(new JsonObject { ["user_info"] = UserInfo(player) });
         }
         if (!routes.TryGetValue(path, out var route)) return null;
@@ -188,7 +187,7 @@ class GameServer
         var np = seed["new_player"];
         var u = new User
         {
-            Id = (++nextUser).ToString(), Code = random.Next(100000000, 1000000000).ToString(), Device = device, LastLogin = Now(),
+            Id = (++nextUser).ToString(), Code = random.Next(100000000, 1000000000).ToString(), Device = device,
             Key = new string(Enumerable.Range(0, 16).Select(i => "abcdefghijklmnopqrstuvwxyz0123456789"[random.Next(36)]).ToArray()),
             Rank = (int)np["rank"], Money = (int)np["money"], Stone = (int)np["stone"], Piece = (int)np["piece"],
             BoxLimit = (int)np["box_limit"], MaxStamina = (int)np["max_stamina"], Stamina = (int)np["max_stamina"],
@@ -328,6 +327,7 @@ class GameServer
     {
         if (Get(f, "access_token") == "" || Get(f, "account_type") == "") return Fail("アカウントの連携に失敗しました。");
         u.Links[Get(f, "account_type")] = Get(f, "access_token");
+        u.LastLogin = Get(f, "account_type");   // lastlogin: "0" while nothing is linked, else the type linked last
         return Ok(new JsonObject { ["account_type"] = Get(f, "account_type") });
     }
 

@@ -52,7 +52,8 @@ public class ConfigTests : GameTest
             Obj(n, s.node_act.transform).AddComponent(t);
         s.node_act.transform.Find("Lock").GetComponent<Image>().enabled = false;
         s._Story_text_set.Story_background.SetActive(false);
-        s._Story_text_set.Story_background_splites = Resources.LoadAll<Sprite>("Texture/image/frame/sprite_frame_bg");
+        var bg = Resources.LoadAll<Sprite>("Texture/image/frame/sprite_frame_bg");   // the scene's blank background per chapter
+        s._Story_text_set.Story_background_splites = Enumerable.Range(0, 14).Select(i => bg[i % bg.Length]).ToArray();
         return s;
     }
     static Transform[] Nodes(Story_create_node s) { return s.parent.transform.Cast<Transform>().ToArray(); }
@@ -87,6 +88,20 @@ public class ConfigTests : GameTest
         Assert.True(text.Story_background.activeSelf);
         Assert.Equal("sprite_frame_bg_1", text.Story_background_image.sprite.name);
         Assert.StartsWith("森の奥から", text.Story_text.text);
+
+        // chapters 3 to 13 each list an act, open at the rank that opens the chapter, with a text of its own
+        int[] opens = { 11, 16, 21, 26, 31, 36, 41, 46, 51, 56, 62 };
+        for (int chapter = 3; chapter <= 13; chapter++)
+        {
+            User.rank = opens[chapter - 3];
+            acts.OnClick(chapter.ToString());
+            Host.RunFrames(1);
+            var act = Nodes(acts).Single();
+            Assert.False(At<Image>(act, "Lock").enabled);
+            At<Button>(act, "Button").onClick.Invoke();
+            Assert.NotEqual("", text.Story_text.text);
+            Assert.Equal(Resources.Load<TextAsset>("Database/Story/text/story" + chapter + "_1").text, text.Story_text.text);
+        }
     }
 
     [Fact]
@@ -189,7 +204,7 @@ public class ConfigTests : GameTest
     }
 
     [Fact]
-    public void Config_shows_the_profile_and_hides_the_link_buttons_of_a_logged_in_player()
+    public void Config_shows_the_profile_and_the_link_buttons_of_a_new_player()
     {
         Login("ハナ");
         var profile = Make<Config_Profile_set>();
@@ -199,23 +214,20 @@ public class ConfigTests : GameTest
         Host.RunSeconds(1.2f);
         Assert.Equal("ID " + User.user_code, profile.user_code.text);
         Assert.Equal("ハナ", profile.name.text);
-        Assert.False(profile.Twitter_Button.activeSelf || profile.Facebook_Button.activeSelf);
-        Assert.True(profile.Logout_Button.activeSelf);
+        Assert.True(profile.Twitter_Button.activeSelf && profile.Facebook_Button.activeSelf);
+        Assert.False(profile.Logout_Button.activeSelf);
         Assert.True(start.serial_code.activeSelf);
         Assert.False(start._LoadingAnimation._FadeOut.activeSelf);
     }
 
     [Fact]
-    public void Config_hides_serial_code_for_data_0_0_0_and_keeps_link_buttons_for_lastlogin_0()
+    public void Config_hides_serial_code_for_data_0_0_0()
     {
         User.data_version = "0.0.0";
-        User.lastlogin = "0";
-        var profile = Make<Config_Profile_set>();
         var start = Make<Config_Start>();
         Activate();
         Host.RunFrames(2);
         Assert.False(start.serial_code.activeSelf);
-        Assert.True(profile.Twitter_Button.activeSelf && profile.Facebook_Button.activeSelf);
     }
 
     [Fact]
@@ -263,6 +275,16 @@ public class ConfigTests : GameTest
         Assert.False(link.nowLoading.activeSelf);
         fb.OnFacebook();
         RunUntil(() => (string)Saved("savedata")["type"] == "1", "Facebook link");
+
+        // logged in again, the config screen offers Log out instead of the link buttons
+        Object.FindObjectOfType<TitleController>().prePostLogin();
+        RunUntil(() => User.lastlogin == "1", "log-in");
+        var profile = Make<Config_Profile_set>();
+        profile.Logout_Button.SetActive(false);
+        Activate();
+        Host.RunFrames(2);
+        Assert.True(profile.Logout_Button.activeSelf);
+        Assert.False(profile.Twitter_Button.activeSelf || profile.Facebook_Button.activeSelf);
     }
 
     [Fact]
