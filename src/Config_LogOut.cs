@@ -7,7 +7,7 @@ public class Config_LogOut : MonoBehaviour {
 	public void Onclick() {
 
 		_User_DATA.user_id = string.Empty;
-		_User_DATA.lastlogin = string.Empty;
+		_User_DATA.lastlogin = "0";
 		_User_DATA.user_common_key = string.Empty;
 
 		System.IO.File.Delete (Application.persistentDataPath + "/Database/savedata.json");

@@ -300,8 +300,8 @@ public class DetailManager : MonoBehaviour
             }
         }
 
-        // Stores the requested value p on this creature's entry in the shared owned list.
-        resource.my_otogami_list[otogami_id].protect = p;
+        // Stores the lock state now in force on this creature's entry in the shared owned list.
+        resource.my_otogami_list[otogami_id].protect = otogami_info.protect;
         m_o_Controlelr.nowLoading.SetActive(false);
     }
 
@@ -335,10 +335,10 @@ public class DetailManager : MonoBehaviour
             var temp = new List<string>();
             temp.Add(otogami_id);
             yield return StartCoroutine(m_o_Controlelr.RemoveOtogami(temp));
+            // The confirm view closes and the release view opens only once the creature is gone.
+            ConfirmReleaseView.SetActive(false);
+            ReleaseView.SetActive(true);
         }
-        // The confirm view closes and the release view opens whenever the reply parsed.
-        ConfirmReleaseView.SetActive(false);
-        ReleaseView.SetActive(true);
         m_o_Controlelr.nowLoading.SetActive(false);
     }
     

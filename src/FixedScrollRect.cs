@@ -157,10 +157,14 @@ public class FixedScrollRect : ScrollRect {
 
     public override void OnEndDrag(PointerEventData eventData) {
         base.OnEndDrag(eventData);
-        // Flick strength is the drag displacement divided by the squared elapsed counter time.
+        // Flick strength is the drag displacement divided by the squared elapsed counter time;
+        // on a vertical list x takes the negated y, the axis AnchoredPosition follows.
         // Drags shorter than 50 px become a unit vector, so only the half-item rule decides in
         // that direction, and a zero x counts as −1.
         acceleration_flick=((start_Pos-eventData.position)/Mathf.Pow((time-start_time),2));
+        if (infinityScroll.direction == InfiniteScroll.DIRECTION.Vertical) {
+            acceleration_flick.x = -acceleration_flick.y;
+        }
         if(Vector2.Distance(start_Pos,eventData.position)<50){
             if(acceleration_flick.x >0){
                 acceleration_flick=new Vector2(1,0);

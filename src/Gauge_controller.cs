@@ -46,7 +46,7 @@ public class Gauge_controller : MonoBehaviour {
                 }
             }
         }
-        if (char_kind == 1)
+        if (char_kind == -1)
         {
             if (My_character_hp > 1.0f)
             {

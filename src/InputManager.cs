@@ -49,7 +49,7 @@ public class InputManager : MonoBehaviour
     float frame_time = 0.0166667f;
 
     int effect_last_play;
-    int[] holde_last_play = new int[2];
+    int[] holde_last_play = new int[3];
 
 
 

@@ -41,6 +41,7 @@ public class NumSprite:MonoBehaviour {
         // Every place is reset to show only its index-0 object, so places the new value does not
         // reach show 0.
         for (int j = 0; j < _valueListList.Count; j++) {
+            _valueListList [j].Numbers [0].SetActive (true);
             for (int k = 1; k < _valueListList [j].Numbers.Count; k++) {
                 _valueListList [j].Numbers [k].SetActive (false);
             }

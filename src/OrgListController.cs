@@ -201,9 +201,13 @@ public class OrgListController : MonoBehaviour
 
 		foreach (string id in checked_id_list) {										//おとがみの詳細をサーバーにリクエスト
 			prepost_id = id;	//もっかい通信用にidを記憶
+			m_selectPost.last_post = 23;
 			IEnumerator request_detail = Request_Otogami_Detail (id);
 			Coroutine coroutine = StartCoroutine (request_detail);
 			yield return coroutine;
+			if (org_info.otogami_list [cur_index] != id) {		//通信失敗:リトライで編成完了をやり直す
+				yield break;
+			}
 		}
 
 		m_organizationController.Save_Organization ();
@@ -261,7 +265,7 @@ public class OrgListController : MonoBehaviour
 
 	public void prePost_GetDetail(){
 		m_selectPost.last_post = 23;
-		StartCoroutine(Request_Otogami_Detail (prepost_id));
+		submit ();
 	}
 
 }

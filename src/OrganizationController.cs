@@ -154,6 +154,7 @@ public class OrganizationController : MonoBehaviour
 	}
 		
 	private void AddButtonEvent(Button button,int num){
+		button.onClick.RemoveAllListeners ();		//反映のたびに重ならないように
 		button.onClick.AddListener (() => {
 			SelectOtogami (num);
 		});

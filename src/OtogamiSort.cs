@@ -20,7 +20,9 @@ public class OtogamiSort : MonoBehaviour {
 
 		Dictionary<string, Transform> children = new Dictionary<string, Transform>();
 		foreach (Transform child in parent.GetComponentInChildren<Transform>()) {
-			children.Add (child.name, child);
+			if (child.gameObject.activeSelf) {		//非表示の残りノードは同じidを持つことがある
+				children.Add (child.name, child);
+			}
 		}
 		for (int i = 0; i < sortedList.Count; i++) {
 			children [sortedList [i]].SetSiblingIndex (i);

@@ -82,11 +82,22 @@ public class Postrequests : MonoBehaviour {
 			yield break;
 		}
 
-		LitJson.JsonData jsondata = LitJson.JsonMapper.ToObject(www.text);  
+		LitJson.JsonData jsondata;
+		int result;
+		try {
+			jsondata = LitJson.JsonMapper.ToObject(www.text);  
+			result = (int)jsondata ["result"];
+		} catch (Exception) {
+			// 空やJSONでない返答も通信エラーとしてリトライを出す
+			Text Message = Retry.transform.FindChild ("Background/message").GetComponent<Text> ();
+			Message.text = "通信エラーが発生しました。";
+			Retry.OtherOpen ();
+			yield break;
+		}
 		Debug.Log(www.text);
 
 
-		if ((int)jsondata ["result"] != 0) {
+		if (result != 0) {
 			
 
 			Text Message = Retry.transform.FindChild ("Background/message").GetComponent<Text> ();

@@ -31,7 +31,8 @@ public class SkillManager : MonoBehaviour
     public void OnClickSkill()
     {
         // 呼び出し
-        if(_Config.Skill_count>3||(1.0f>skill_gauge/skill_cost)) return;
+        if(OnClick_SkillBtton||_Config.Skill_count>3||(1.0f>skill_gauge/skill_cost)) return;
+        OnClick_SkillBtton = true;
         for (int i = 0; i < _Config.My_Skills.Length; i++)
         {
             Target_position[i] = _Config.My_Skills[i].transform.localPosition; 
@@ -66,9 +67,14 @@ public class SkillManager : MonoBehaviour
             }
                 yield return 0;
         }
+        for (int i = 0; i < _Config.My_Skills.Length; i++)
+        {
+            _Config.My_Skills[i].transform.localPosition = Target_position [i] - new Vector3(0, movement, 0) * animCurve.Evaluate(1f);
+        }
 
         _Config.Skill_count++;
         skill_gauge=0;
+        OnClick_SkillBtton = false;
         
     }
 

@@ -126,7 +126,7 @@ public class UpgradeListController : MonoBehaviour {
 		}
 
 		Dictionary <string, API_MyList_info> temp_dict = new Dictionary<string, API_MyList_info> ();
-		foreach (RectTransform node in resource_list) {
+		foreach (RectTransform node in resource_list.GetRange (0, resource_list_index)) {		//表示中のノードのみ
 			API_MyList_info temp = node.GetComponent <ResourceInfo> ().info;
 			temp_dict.Add (temp.monster_id, temp);
 		}

@@ -11,6 +11,7 @@ public class WebDisplay: MonoBehaviour {
 	{
 
 		webViewObject.SetVisibility (false);
+		Destroy (webViewObject.gameObject);
 
 	}
 

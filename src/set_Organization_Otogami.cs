@@ -143,7 +143,7 @@ public class set_Organization_Otogami : MonoBehaviour {
 			otogami_DEF.text = otogami_defense [org_id];
 			Otogami_name.text = otogami_name [org_id];
 			Otogami_level.text = "Lv " + otogami_cur_lv [org_id] +"/" + otogami_max_lv [org_id];
-			otogamiEXP.value = float.Parse(otogami_cur_exp [org_id]) / float.Parse(otogami_next_exp [org_id]);
+			otogamiEXP.value = otogami_next_exp [org_id] == "0" ? 0f : float.Parse(otogami_cur_exp [org_id]) / float.Parse(otogami_next_exp [org_id]);
 			
 			switch(otogami_type [org_id])
 			{

@@ -238,11 +238,19 @@ public class ConfigTests : GameTest
         FB.LogInWithReadPermissions();
         string save = Path.Combine(dataDir, "Database", "savedata.json");
         Assert.True(File.Exists(save));
+        User.lastlogin = "2";   // linked through Twitter
         Make<Config_LogOut>().Onclick();
-        Assert.Equal("", User.user_id + User.user_common_key + User.lastlogin);
+        Assert.Equal("", User.user_id + User.user_common_key);
         Assert.False(File.Exists(save));
         Assert.Null(Twitter.Session);
         Assert.False(FB.IsLoggedIn);
+        // the profile screen opened again offers the link buttons, not Log out
+        var profile = Make<Config_Profile_set>();
+        profile.Logout_Button.SetActive(false);
+        Activate();
+        Host.RunFrames(2);
+        Assert.True(profile.Twitter_Button.activeSelf && profile.Facebook_Button.activeSelf);
+        Assert.False(profile.Logout_Button.activeSelf);
     }
 
     [Fact]

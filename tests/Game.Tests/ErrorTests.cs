@@ -3,7 +3,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -41,10 +40,7 @@ public class ErrorTests : GameTest
     // (0: never answers).
     HttpListener Own()
     {
-        var t = new TcpListener(IPAddress.Loopback, 0);
-        t.Start();
-        string url = "http://127.0.0.1:" + ((IPEndPoint)t.LocalEndpoint).Port;
-        t.Stop();
+        string url = FreeUrl();
         var l = new HttpListener();
         l.Prefixes.Add(url + "/");
         l.Start();
@@ -85,14 +81,14 @@ public class ErrorTests : GameTest
     }
 
     [Fact]
-    public void Post_time_out_600_601_and_result_not_0_each_open_Retry_with_their_message()
+    public void Post_time_out_600_601_an_empty_reply_and_result_not_0_each_open_Retry_with_their_message()
     {
         var s = Serial(out var retry);
         var post = Object.FindObjectOfType<Postrequests>();
         typeof(Postrequests).GetField("timeOut", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(post, 1f);
         string server = Environment.GetEnvironmentVariable("GAME_SERVER");
         using (Own())
-            foreach (var (code, text) in new[] { (0, "通信がタイムアウトしました。"), (601, "更新データがあります。タイトルへ移動します。"), (600, "アプリの更新があります。ストアへ移動します。") })
+            foreach (var (code, text) in new[] { (0, "通信がタイムアウトしました。"), (601, "更新データがあります。タイトルへ移動します。"), (200, "通信エラーが発生しました。"), (600, "アプリの更新があります。ストアへ移動します。") })
             {
                 status = code;
                 retry.transform.localScale = Vector3.zero;

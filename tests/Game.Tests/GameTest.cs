@@ -42,6 +42,16 @@ public abstract class GameTest : IDisposable
     /// <summary>A stand-in server of this test's own, for a test that reads what every player did (rankings).</summary>
     protected static void OwnServer() { Environment.SetEnvironmentVariable("GAME_SERVER", StartServer()); }
 
+    /// <summary>The address of a loopback port that nothing listens on (until a test starts something there).</summary>
+    protected static string FreeUrl()
+    {
+        var t = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        t.Start();
+        string url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)t.LocalEndpoint).Port;
+        t.Stop();
+        return url;
+    }
+
     static string StartServer()
     {
         var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + "\" 0")

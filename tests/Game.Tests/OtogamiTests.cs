@@ -262,6 +262,25 @@ public class OtogamiTests : GameTest
         var saved = JsonMapper.ToObject<JSON_Organization>(Save_Json.FileLoad("Otogami_Org_" + u.user_id));
         Assert.Equal(new[] { "3", "1", null, null, null }, saved.otogami_list);
         Assert.Equal("ぴこ", saved.detail_list["1"].monster_name);
+
+        // slot 2 while the server can't be reached: the list stays, and Retry sends the choice again
+        Object.FindObjectOfType<SelectPost>()._OrgListController = orgList;
+        var loading = Get<GameObject>(orgList, "nowLoading");
+        string server = System.Environment.GetEnvironmentVariable("GAME_SERVER");
+        org.node_list[2].GetComponent<Button>().onClick.Invoke();
+        Host.RunFrames(1);
+        OrgNodes.Find("2").GetComponent<Toggle>().isOn = true;
+        System.Environment.SetEnvironmentVariable("GAME_SERVER", FreeUrl());
+        orgList.submit();
+        RunUntil(() => !loading.activeSelf, "the failed request");
+        Assert.True(org.view_OrgList.activeSelf);
+        System.Environment.SetEnvironmentVariable("GAME_SERVER", server);
+        Object.FindObjectOfType<SelectPost>().retry();
+        RunUntil(() => org.view_Org.activeSelf, "party saved after Retry");
+        Assert.False(loading.activeSelf);
+        Assert.Equal(new[] { "2", "sprite_frame_0", "1", "True" }, Slot(org.node_list[2]));
+        saved = JsonMapper.ToObject<JSON_Organization>(Save_Json.FileLoad("Otogami_Org_" + u.user_id));
+        Assert.Equal(new[] { "3", "1", "2", null, null }, saved.otogami_list);
     }
 
     [Fact]
@@ -317,6 +336,21 @@ public class OtogamiTests : GameTest
         Wait("lock");
         OpenMaterials("3", 1);
         Assert.Equal(new[] { "1" }, Names(Materials, true));
+
+        // 2 unlocked and 1 locked: the first item now shows 2, the hidden one left over still names 2
+        list.ret_to_upgradeDetail();
+        View("2");
+        detail.changeProtect();
+        Wait("unlock");
+        View("1");
+        detail.changeProtect();
+        Wait("lock");
+        OpenMaterials("3", 1);
+        Assert.Equal(new[] { "2" }, Names(Materials, true));
+        Pick(Materials.GetChild(0), true);
+        Assert.Equal("1", Text(list, "text_checked_num"));
+        sort.DoSortObject();
+        Assert.Equal("2", Materials.GetChild(0).name);
     }
 
     [Fact]

@@ -100,14 +100,16 @@ public class PlayTests : GameTest
     }
 
     double last;
+    int resting;   // fingers resting off the lanes, before the notes' touches
     void Play(Func<bool> until = null)
     {
         float ppu = Screen.height / (2 * Camera.main.orthographicSize);
         RunUntil(() =>
         {
             double now = cfg._TimeManager.Music_Time;
-            Host.SetTouches(notes.Select(n => (n, p: Phase(n, last, now))).Where(x => x.p != null)
-                .Select((x, i) => new Touch { fingerId = i, phase = x.p.Value, position = new Vector2(Screen.width / 2f + (x.n.lane - 2) * ppu, 300) }).ToArray());
+            Host.SetTouches(Enumerable.Range(0, resting).Select(i => new Touch { fingerId = i, phase = TouchPhase.Stationary, position = Vector2.zero })
+                .Concat(notes.Select(n => (n, p: Phase(n, last, now))).Where(x => x.p != null)
+                .Select((x, i) => new Touch { fingerId = resting + i, phase = x.p.Value, position = new Vector2(Screen.width / 2f + (x.n.lane - 2) * ppu, 300) })).ToArray());
             last = now;
             return until?.Invoke() ?? Scene == "Result";
         }, "the play to go on");
@@ -118,12 +120,14 @@ public class PlayTests : GameTest
     {
         Asset<MUSIC_DATA>().now_select_difficult = "EXPERT";
         Main("Normal", "Expart/sample_songe");
+        resting = 2;   // a hold is then held by the third finger
         var gc = cfg._GameController;
         Assert.Equal("サンプルソング", gc.title.text);
         Assert.Equal("EXPERT", gc.difficult.text);
         Play(() => cfg._MusicManager.music_is_playing);
         Assert.True(gc.game_label[0].activeSelf);
         Play(() => cfg._TimeManager.Music_Time > 6);
+        Assert.Contains(UnityEngine.Object.FindObjectOfType<InputManager>().holde_effect[2].Hold_Effect, p => p.isPlaying);
         Assert.InRange(cfg._Music_progress.fill.value, 0.4f, 0.5f);
         Play();
         Assert.Equal(new[] { 29, 0, 0, 0, 0 }, S.My_Decision_Count);
@@ -225,14 +229,19 @@ public class PlayTests : GameTest
         Assert.False(cfg._GameController.Noemal.activeSelf);
         Assert.True(cfg._GameController.Buttle.activeSelf);
         Play(() => S.My_Decision_Count.Sum() == 8);
-        Assert.Equal(90, S.My_Otogami_HP);
-        Assert.Equal(30, S.Enemy_Otogami_HP);
-        Assert.Equal(0.75f, cfg.slider_gameobj.value, 4);
+        // the player's 7 hits take 5 each from the enemy; the enemy's turns (every decision and every
+        // frame a note is held) take 5 each from the player, who stops at 0
+        Assert.Equal(0, S.My_Otogami_HP);
+        Assert.Equal(65, S.Enemy_Otogami_HP);
+        Assert.Equal(0f, cfg.slider_gameobj.value, 4);
         Assert.Equal(0.36f, cfg.Skill_gauge.value, 4);
         cfg._SkillManager.OnClickSkill();
         Assert.Equal(0, cfg.Skill_count);
         Play(() => cfg.Skill_gauge.value >= 1);
+        cfg._SkillManager.duration = 0.3f;
         cfg._SkillManager.OnClickSkill();
+        cfg._SkillManager.OnClickSkill();   // tapped again while the panels slide
+        Play(() => cfg.Skill_count > 0);
         Assert.Equal(1, cfg.Skill_count);
         Assert.Equal(0, cfg._SkillManager.skill_gauge);
         Play();
@@ -243,6 +252,7 @@ public class PlayTests : GameTest
     public void NumSprite_ShowsDigitsLowestFirst()
     {
         var d = Digits("Num", 4, true);
+        var zeros = Digits("Zeros", 4);
         Activate();
         d.setnumber(305);
         Assert.Equal("305", Shown(d));
@@ -250,5 +260,11 @@ public class PlayTests : GameTest
         Assert.Equal("7", Shown(d));
         d.setnumber(1090);
         Assert.Equal("1090", Shown(d));
+        // without fill, the places a smaller number leaves show 0
+        zeros.setnumber(305);
+        zeros.setnumber(7);
+        Assert.Equal("0007", Shown(zeros));
+        zeros.setnumber(0);
+        Assert.Equal("0000", Shown(zeros));
     }
 }

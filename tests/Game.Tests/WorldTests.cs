@@ -107,13 +107,13 @@ public class WorldTests : GameTest
         return p.gameObject;
     }
 
-    // moves the finger dx over some frames, holds it still and lets go
-    static void Drag(FixedScrollRect s, float dx, int frames)
+    // moves the finger dx (and dy) over some frames, holds it still and lets go
+    static void Drag(FixedScrollRect s, float dx, int frames, float dy = 0)
     {
         var p = new Vector2(1000, 600);
         var e = new PointerEventData(null) { pressPosition = p, position = p };
         s.OnBeginDrag(e);
-        for (int i = 1; i <= frames; i++) { e.position = new Vector2(1000 + dx * i / frames, 600); s.OnDrag(e); Host.RunFrames(1); }
+        for (int i = 1; i <= frames; i++) { e.position = new Vector2(1000 + dx * i / frames, 600 + dy * i / frames); s.OnDrag(e); Host.RunFrames(1); }
         s.OnDrag(e);
         s.OnEndDrag(e);
         Host.RunSeconds(2);
@@ -365,6 +365,15 @@ public class WorldTests : GameTest
         Drag(scroll, 300, 6);
         Assert.InRange(scroll.AnchoredPosition, 2207f, 2209f);
         Assert.Equal(1, scroll.crrent_world);
+
+        // a vertical list snaps along y: a slow drag up past half an item goes on to the next one
+        var list = Scroll("List", 3, out _);
+        list.horizontal = false;
+        list.content.GetComponent<InfiniteScroll>().direction = InfiniteScroll.DIRECTION.Vertical;
+        Activate();
+        Drag(list, 0, 60, 1300);
+        Assert.InRange(list.AnchoredPosition, -2209f, -2207f);
+        Assert.Equal(1, list.crrent_world);
     }
 
     [Fact]
