@@ -66,13 +66,13 @@ public class SelectPost : MonoBehaviour {
 			_MyOtogamiController.prePostMyOtogami ();
 			break;
 
-		case 9 :
+		case (int)CLASS_SETUP.DETAIL_OTOGAMI :
 			_DetailManager.prePostOtogamiDetail ();
 			break;
-		case 10 :
+		case (int)CLASS_SETUP.DETAIL_PROTECT :
 			_DetailManager.prePostProtect ();
 			break;
-		case 11 :
+		case (int)CLASS_SETUP.DETAIL_RELEASE :
 			_DetailManager.prePostRelease ();
 			break;
 		case 12 :
@@ -147,7 +147,7 @@ public class SelectPost : MonoBehaviour {
 			_profile_link_Post.post_make ();
 			break;
 
-		case 30 :
+		case (int)CLASS_SETUP.DETAIL_PARTNER :
 			_DetailManager.post_make ();
 			break;
 
