@@ -27,7 +27,7 @@ public class Config_timing_demo : MonoBehaviour {
 
 		for (int i = 0; i < note.Length; i++) {
 
-			timing [i] = 4.0f + (float)i * 2.0f + frame_time * PlayerPrefs.GetInt("timing",8); 
+			timing [i] = 4.0f + i * 2.0f + frame_time * PlayerPrefs.GetInt("timing",8); 
 
 			_Note [i] = note [i].GetComponent<Note> ();
 			_Note [i].note_speed = _MUSIC_DATA.now_select_Note_Speed;
@@ -44,7 +44,7 @@ public class Config_timing_demo : MonoBehaviour {
 		if (time > timing[count%4] - adjTime +  frame_time * PlayerPrefs.GetInt ("timing", 8)) {
 			note [count % 4].SetActive (true);
 
-			float next_timing = 4.0f + 2.0f * (float)(count + 1);
+			float next_timing = 4.0f + 2.0f * (count + 1);
 
 			count++;
 

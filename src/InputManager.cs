@@ -102,7 +102,7 @@ public class InputManager : MonoBehaviour
         }
         float time = (float)_Config._TimeManager.Music_Time;
         float timing = _Note.timing;
-        float v_time = Mathf.Abs(timing - (float)time);
+        float v_time = Mathf.Abs(timing - time);
 
 
         switch (touchphase)
@@ -154,7 +154,7 @@ public class InputManager : MonoBehaviour
                 var hold_timingline = note.GetComponent<HoldLineRenderer>();
                 var end = hold_timingline.EndPosition;
                 var _note = end.GetComponent<Note>();
-                v_time = Mathf.Abs(_note.timing - (float)time);
+                v_time = Mathf.Abs(_note.timing - time);
                 MeshRenderer mes_start = note.GetComponent<MeshRenderer>();
                 MeshRenderer mes_end = end.GetComponent<MeshRenderer>();
 
@@ -188,7 +188,7 @@ public class InputManager : MonoBehaviour
 
         float time = (float)_Config._TimeManager.Music_Time;
         float timing = _Note.timing;
-        float v_time = timing - (float)time;
+        float v_time = timing - time;
 
         if (v_time <= _Config.decision * 2 * frame_time)
         {

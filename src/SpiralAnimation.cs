@@ -6,7 +6,7 @@ public class SpiralAnimation : MonoBehaviour
 {
     public GameObject[] Itemlist;
     Vector3[] ItemPosition = new Vector3[6];
-    List<float> radian = new List<float> { -((float)Mathf.PI*4), -((float)Mathf.PI*11/3), -((float)Mathf.PI*10/3), -((float)Mathf.PI*9/3), -((float)Mathf.PI*8/3), - ((float)Mathf.PI * 7 / 3) };
+    List<float> radian = new List<float> { -(Mathf.PI*4), -(Mathf.PI*11/3), -(Mathf.PI*10/3), -(Mathf.PI*9/3), -(Mathf.PI*8/3), - (Mathf.PI * 7 / 3) };
     public float r = 300;
     public AnimationCurve animCurve = AnimationCurve.Linear(0, 0, 1, 1);
     public float duration;

@@ -277,7 +277,7 @@ public class StaminaController : MonoBehaviour {
 
             _User_DATA.stamina--;
             Stamina.text = _User_DATA.stamina + "/" + _User_DATA.max_stamina;
-            staminaBar.value = (float)_User_DATA.stamina / (float)_User_DATA.max_stamina ;
+            staminaBar.value = (float)_User_DATA.stamina / _User_DATA.max_stamina ;
 
             yield return 0;
         }
@@ -306,8 +306,8 @@ public class StaminaController : MonoBehaviour {
             _User_DATA.stamina++;
             Stamina.text = _User_DATA.stamina + "/" + _User_DATA.max_stamina;
 
-            if ((float)_User_DATA.stamina / (float)_User_DATA.max_stamina <= 1.0f) {
-                staminaBar.value = (float)_User_DATA.stamina / (float)_User_DATA.max_stamina;
+            if ((float)_User_DATA.stamina / _User_DATA.max_stamina <= 1.0f) {
+                staminaBar.value = (float)_User_DATA.stamina / _User_DATA.max_stamina;
             } 
 			
 
@@ -365,7 +365,7 @@ public class StaminaController : MonoBehaviour {
             staminaBar.value = 1.0f;
         } else {
 
-            staminaBar.value = (float)_User_DATA.stamina / (float)_User_DATA.max_stamina;
+            staminaBar.value = (float)_User_DATA.stamina / _User_DATA.max_stamina;
         }
 
 

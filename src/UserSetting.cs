@@ -43,7 +43,7 @@ public class UserSetting : MonoBehaviour {
 
         }
         exp_text.text = _User_DATA.experience + "/" + _User_DATA.max_experience;
-        exp_slider.value = (float)_User_DATA.experience / (float)_User_DATA.max_experience;
+        exp_slider.value = (float)_User_DATA.experience / _User_DATA.max_experience;
 
 
         stone.text = _User_DATA.stone + ""; ;
@@ -65,7 +65,7 @@ public class UserSetting : MonoBehaviour {
 
 
         exp_text.text = _User_DATA.experience + "/" + _User_DATA.max_experience;
-        exp_slider.value = (float)_User_DATA.experience / (float)_User_DATA.max_experience;
+        exp_slider.value = (float)_User_DATA.experience / _User_DATA.max_experience;
 
         stone.text = _User_DATA.stone + "";
         money.text = _User_DATA.money + "";
