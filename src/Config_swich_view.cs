@@ -27,14 +27,12 @@ public class Config_swich_view : MonoBehaviour {
 		view.SlideIn();
 
 
-		yield break;
 	}
 
 	IEnumerator close(SlideInMenu view) {
 		view.SlideOut ();
 		yield return new WaitForSeconds (0.3f);
 		_menu_view.SlideOut ();
-		yield break;
 	}
 
 

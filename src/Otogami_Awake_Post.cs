@@ -27,11 +27,11 @@ public class Otogami_Awake_Post : MonoBehaviour
         if (this._User_DATA.piece >= this._Otogami_Score_DATA.cost[this._Otogami_Score_DATA.now_select_score_id])
         {
             this._SelectPost.last_post = 17;
-            WWWForm wWWForm = new WWWForm();
+            WWWForm form = new WWWForm();
             string url = "https://game-server.example/myrecipe/mylist/used";
-            wWWForm.AddField("user_id", this._User_DATA.user_id);
-            wWWForm.AddField("recipe_id", this._Otogami_Score_DATA.now_select_score_id);
-            byte[] rawData = wWWForm.data;
+            form.AddField("user_id", this._User_DATA.user_id);
+            form.AddField("recipe_id", this._Otogami_Score_DATA.now_select_score_id);
+            byte[] rawData = form.data;
             base.StartCoroutine(this.StartPost(rawData, url));
             return;
         }
@@ -42,8 +42,7 @@ public class Otogami_Awake_Post : MonoBehaviour
     {
         this.nowLoading.SetActive(true);
         IEnumerator Post_Corutine = this.post.Post(rawData, url);
-        Coroutine coroutine = base.StartCoroutine(Post_Corutine);
-        yield return coroutine;
+        yield return base.StartCoroutine(Post_Corutine);
         JsonData jsondata;
         try
         {
@@ -55,7 +54,6 @@ public class Otogami_Awake_Post : MonoBehaviour
         }
         this.set_parametor(jsondata);
         this.nowLoading.SetActive(false);
-        yield break;
     }
 
     private void set_parametor(JsonData jsondata)

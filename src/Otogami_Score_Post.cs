@@ -30,10 +30,10 @@ public class Otogami_Score_Post : MonoBehaviour
     public void post_make()
     {
         this._SelectPost.last_post = 16;
-        WWWForm wWWForm = new WWWForm();
+        WWWForm form = new WWWForm();
         string url = "https://game-server.example/myrecipe/mylist/index";
-        wWWForm.AddField("user_id", PlayerPrefs.GetString("user_id", "2"));
-        byte[] rawData = wWWForm.data;
+        form.AddField("user_id", PlayerPrefs.GetString("user_id", "2"));
+        byte[] rawData = form.data;
         base.StartCoroutine(this.StartPost(rawData, url));
     }
 
@@ -57,7 +57,6 @@ public class Otogami_Score_Post : MonoBehaviour
         this._Make_Node_Score.make_node_score();
         this._Score_boxlimit.boxlimit();
         this._LoadingAnimation.FadeOut();
-        yield break;
     }
 
     private void set_parametor(JsonData jsondata)

@@ -26,10 +26,10 @@ public class Otogami_score_sale_Post : MonoBehaviour
         if ("2" != this._Otogami_Score_DATA.protect[this._Otogami_Score_DATA.now_select_score_id])
         {
             this._SelectPost.last_post = 19;
-            WWWForm wWWForm = new WWWForm();
+            WWWForm form = new WWWForm();
             string url = "https://game-server.example/myrecipe/mylist/release";
-            wWWForm.AddField("recipe_id", this._Otogami_Score_DATA.now_select_score_id);
-            byte[] rawData = wWWForm.data;
+            form.AddField("recipe_id", this._Otogami_Score_DATA.now_select_score_id);
+            byte[] rawData = form.data;
             base.StartCoroutine(this.StartPost(rawData, url));
         }
     }
@@ -51,7 +51,6 @@ public class Otogami_score_sale_Post : MonoBehaviour
         }
         this.set_parametor(jsondata);
         this.nowLoading.SetActive(false);
-        yield break;
     }
 
     private void set_parametor(JsonData jsondata)

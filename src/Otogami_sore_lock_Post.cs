@@ -20,22 +20,22 @@ public class Otogami_sore_lock_Post : MonoBehaviour
     public void post_make()
     {
         this._SelectPost.last_post = 22;
-        WWWForm wWWForm = new WWWForm();
+        WWWForm form = new WWWForm();
         string url = "https://game-server.example/myrecipe/mylist/protect";
-        wWWForm.AddField("recipe_id", this._Otogami_Score_DATA.now_select_score_id);
+        form.AddField("recipe_id", this._Otogami_Score_DATA.now_select_score_id);
         string protect;
         if ((protect = this._Otogami_Score_DATA.protect[this._Otogami_Score_DATA.now_select_score_id]) != null)
         {
             if (protect == "0")
             {
-                wWWForm.AddField("protect", "2");
+                form.AddField("protect", "2");
             }
             else if (protect == "2")
             {
-                wWWForm.AddField("protect", "0");
+                form.AddField("protect", "0");
             }
         }
-        byte[] rawData = wWWForm.data;
+        byte[] rawData = form.data;
         base.StartCoroutine(this.StartPost(rawData, url));
     }
 
@@ -56,7 +56,6 @@ public class Otogami_sore_lock_Post : MonoBehaviour
         }
         this.set_parametor(jsondata);
         this.nowLoading.SetActive(false);
-        yield break;
     }
 
     private void set_parametor(JsonData jsondata)

@@ -41,9 +41,7 @@ public class profile_link_Post : MonoBehaviour {
 
 		IEnumerator Post_Corutine = post.Post (rawData, url);
 
-		Coroutine coroutine = StartCoroutine (Post_Corutine);
-
-		yield return coroutine;
+		yield return StartCoroutine (Post_Corutine);
 
 		LitJson.JsonData jsondata;
 

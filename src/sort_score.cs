@@ -39,6 +39,5 @@ public class sort_score : MonoBehaviour
         this._Make_Node_Score.make_node(list);
         yield return new WaitForSeconds(0.2f);
         this._MenuView.SlideOut();
-        yield break;
     }
 }
