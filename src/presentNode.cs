@@ -39,8 +39,7 @@ public class PresentNode : MonoBehaviour {
         if(Present_ID.Count == 0)
         {
             GameObject present = (GameObject)Instantiate(message_prefab, transform.position, Quaternion.identity);
-            Text item_name = present.GetComponent<Text>();
-            item_name.text = message;
+            present.GetComponent<Text>().text = message;
             present.transform.SetParent(Content.transform, false);
         }
         for (int i = 0; i < Present_ID.Count; i++)
