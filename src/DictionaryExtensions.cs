@@ -4,8 +4,8 @@ public static class DictionaryExtensions
 {
     public static void AddIfNotExists<TKey, TValue>(this Dictionary<TKey, TValue> self, TKey key, TValue value)
     {
-        TValue hoge;
-        if (!self.TryGetValue(key, out hoge))
+        TValue current;
+        if (!self.TryGetValue(key, out current))
         {
             self.Add(key, value);
         }

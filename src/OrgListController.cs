@@ -65,9 +65,9 @@ public class OrgListController : MonoBehaviour
 			node.SetParent (node_parent.transform, false);
 			node.name = info.monster_id;
 
-			Org_ResourceInfo temp = node.GetComponent<Org_ResourceInfo> ();
-			temp.m_OrgListController = this.GetComponent<OrgListController> ();
-			temp.otogami_id = info.monster_id;
+			Org_ResourceInfo resource_info = node.GetComponent<Org_ResourceInfo> ();
+			resource_info.m_OrgListController = this.GetComponent<OrgListController> ();
+			resource_info.otogami_id = info.monster_id;
 
 			Image otogami_img = node.GetComponent<Image> ();
 			otogami_img.sprite = resource.cache_otogami_thum [info.monster_number];
@@ -86,9 +86,9 @@ public class OrgListController : MonoBehaviour
 	/// 編集中のおとがみの反映
 	/// </summary>
 	public IEnumerator set_otogamiList(){													//表示リスト
-		string[] temp = m_organizationController.org_info.otogami_list;
+		string[] otogami_list = m_organizationController.org_info.otogami_list;
 
-		if (temp[cur_index] == null) {	//何もセットされていないとき
+		if (otogami_list[cur_index] == null) {	//何もセットされていないとき
 			//引き継がれるおとがみリストのボタンを有効化する処理
 			change_active_toggle_all(true);
 		}
@@ -111,10 +111,10 @@ public class OrgListController : MonoBehaviour
 			if (string.IsNullOrEmpty (id)) {
 				continue;
 			}
-			GameObject obj;
+			GameObject node_obj;
 			if (id == m_organizationController.org_info.otogami_list[cur_index]) {
-				obj = node_list [id].gameObject;
-				obj.GetComponent<Toggle> ().isOn = true;
+				node_obj = node_list [id].gameObject;
+				node_obj.GetComponent<Toggle> ().isOn = true;
 			} else {
 				node_list [id].gameObject.SetActive (false);
 			}
@@ -212,8 +212,8 @@ public class OrgListController : MonoBehaviour
 
 		m_organizationController.Save_Organization ();
 
-		Coroutine hoge = StartCoroutine (m_organizationController.View_Organization ());		//反映
-		yield return hoge;
+		Coroutine view_coroutine = StartCoroutine (m_organizationController.View_Organization ());		//反映
+		yield return view_coroutine;
 		//画面遷移
 		m_organizationController.view_Org.SetActive (true);
 		m_organizationController.view_OrgList.SetActive (false);

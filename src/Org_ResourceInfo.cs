@@ -13,8 +13,8 @@ public class Org_ResourceInfo : MonoBehaviour {
 	}
 
 	public void change_view(){
-		bool flag = GetComponent <Toggle>().interactable;
-		GetComponent<Toggle> ().interactable = !flag;
+		bool interactable = GetComponent <Toggle>().interactable;
+		GetComponent<Toggle> ().interactable = !interactable;
 	}
 
 	public void select_toggle(){

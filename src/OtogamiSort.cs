@@ -32,11 +32,11 @@ public class OtogamiSort : MonoBehaviour {
 	}
 
 	public List<string> SortOtogami(){
-		int temp = m_dropdown.value;
+		int sort_type = m_dropdown.value;
 		Dictionary<string,string> dict_str = new Dictionary<string,string>();
 		Dictionary<string,int> dict_int = new Dictionary<string, int>();
-		Debug.Log (temp);
-		switch(temp){		//ドロップダウンの値によって処理
+		Debug.Log (sort_type);
+		switch(sort_type){		//ドロップダウンの値によって処理
 		case 0:
 			foreach(string key in info_dict.Keys){
 				dict_str.Add (key, info_dict[key].regdate);

@@ -13,9 +13,9 @@ public class ResourceInfo : MonoBehaviour {
 	}
 	
 	public void change_view () {
-		bool flag = GetComponent <Toggle> ().interactable;
-		GetComponent <Toggle> ().interactable = !flag;
-		disabled_img.enabled = flag;
+		bool interactable = GetComponent <Toggle> ().interactable;
+		GetComponent <Toggle> ().interactable = !interactable;
+		disabled_img.enabled = interactable;
 	}
 	
 	public void select_toggle () {

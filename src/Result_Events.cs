@@ -27,12 +27,12 @@ public class Result_Events : MonoBehaviour
 
     private void Start()
     {
-        Sprite[] array = Resources.LoadAll<Sprite>(this._PATH_DATA.Tex_Frame_Rearity);
+        Sprite[] Sprites_frame = Resources.LoadAll<Sprite>(this._PATH_DATA.Tex_Frame_Rearity);
         this.My_Icon.sprite = Resources.Load<Sprite>(this._Otogami_DATA.My_Icon_Pass);
-        this.My_Icon_Frame.sprite = Array.Find<Sprite>(array, (Sprite sprite) => sprite.name.Equals(this._Otogami_DATA.My_Icon_Frame_name));
+        this.My_Icon_Frame.sprite = Array.Find<Sprite>(Sprites_frame, (Sprite sprite) => sprite.name.Equals(this._Otogami_DATA.My_Icon_Frame_name));
         this.My_Image.sprite = Resources.Load<Sprite>(this._Otogami_DATA.My_Image_Pass);
         this.User_Icon.sprite = Resources.Load<Sprite>(this._User_DATA.User_Icon_Pass);
-        this.User_Icon_Frame.sprite = Array.Find<Sprite>(array, (Sprite sprite) => sprite.name.Equals(this._User_DATA.User_Icon_Frame_name));
+        this.User_Icon_Frame.sprite = Array.Find<Sprite>(Sprites_frame, (Sprite sprite) => sprite.name.Equals(this._User_DATA.User_Icon_Frame_name));
     }
 
     public void NextPhase()
