@@ -152,23 +152,18 @@ public class ResultController : MonoBehaviour
         {
             this.Rank = 0;
         }
-        this.User_Rank.text = string.Empty + this._User_DATA.rank;
-        this.User_EXP_Slider.value = (float)this._User_DATA.experience / (float)this._User_DATA.max_experience;
+        this.User_Rank.text = "" + this._User_DATA.rank;
+        this.User_EXP_Slider.value = (float)this._User_DATA.experience / this._User_DATA.max_experience;
         this.Next_Rankup_EXP.text = string.Empty;
         this.Get_User_EXP.text = string.Empty;
-        this.money.text = string.Empty + this._User_DATA.money;
+        this.money.text = "" + this._User_DATA.money;
         this.get_money.text = string.Empty;
-        this.fragment.text = string.Empty + this._User_DATA.piece;
+        this.fragment.text = "" + this._User_DATA.piece;
         this.get_fragment.text = string.Empty;
-        this.Otogami_name.text = string.Empty + this._Otogami_DATA.My_Otogami_Name;
-        this.Otogami_Level.text = string.Empty + this._Otogami_DATA.Otogami_Level;
-        this.Otogami_EXP_Slider.value = (float)this._Otogami_DATA.experience / (float)this._Otogami_DATA.max_experience;
-        this.Otogami_EXP.text = string.Concat(new object[]
-        {
-            this._Otogami_DATA.experience,
-            "/",
-            this._Otogami_DATA.max_experience
-        });
+        this.Otogami_name.text = "" + this._Otogami_DATA.My_Otogami_Name;
+        this.Otogami_Level.text = "" + this._Otogami_DATA.Otogami_Level;
+        this.Otogami_EXP_Slider.value = (float)this._Otogami_DATA.experience / this._Otogami_DATA.max_experience;
+        this.Otogami_EXP.text = this._Otogami_DATA.experience + "/" + this._Otogami_DATA.max_experience;
         this.Get_Otogami_EXP.text = string.Empty;
     }
 
@@ -176,7 +171,7 @@ public class ResultController : MonoBehaviour
     {
         for (int i = 0; i < this.Disition.Length; i++)
         {
-            this.Disition[i].text = string.Empty + 0;
+            this.Disition[i].text = "" + 0;
             this.now_coroutine = this.CountUP(this._Score_DATA.My_Decision_Count[i], this.Disition[i]);
             base.StartCoroutine(this.now_coroutine);
         }
@@ -184,17 +179,17 @@ public class ResultController : MonoBehaviour
 
     public void Combo_countUP()
     {
-        this.MaxCombo.text = string.Empty + 0;
+        this.MaxCombo.text = "" + 0;
         this.now_coroutine = this.CountUP(this._Score_DATA.Max_Combo, this.MaxCombo);
         base.StartCoroutine(this.now_coroutine);
     }
 
     public void Score_countUP()
     {
-        this.Score.text = string.Empty + 0;
+        this.Score.text = "" + 0;
         this.now_coroutine = this.CountUP(this._Score_DATA.My_Score, this.Score);
         base.StartCoroutine(this.now_coroutine);
-        this.HIScore.text = string.Empty + this._MUSIC_DATA.Hight_score;
+        this.HIScore.text = "" + this._MUSIC_DATA.Hight_score;
         if (this._MUSIC_DATA.Hight_score < this._Score_DATA.My_Score)
         {
             this.New_Best.SetActive(true);
@@ -229,12 +224,7 @@ public class ResultController : MonoBehaviour
 
     public void User_coin_countUP()
     {
-        this.Next_Rankup_EXP.text = string.Concat(new object[]
-        {
-            this.responce_experinece,
-            "/",
-            this.responce_experinece_next
-        });
+        this.Next_Rankup_EXP.text = this.responce_experinece + "/" + this.responce_experinece_next;
         this.Get_User_EXP.text = "+" + this.responce_get_experinece;
         this._User_DATA.rank = this.responce_rank;
         this._User_DATA.experience = this.responce_experinece;
@@ -257,10 +247,10 @@ public class ResultController : MonoBehaviour
     {
         if (this.recipe_image_path != string.Empty)
         {
-            GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.Otogami_Score, this.Otogami_Score_parent[0].transform.position, Quaternion.identity);
-            Image component = gameObject.GetComponent<Image>();
-            gameObject.transform.parent = this.Otogami_Score_parent[0].transform;
-            component.sprite = Resources.Load<Sprite>(this.recipe_image_path);
+            GameObject recipe = (GameObject)UnityEngine.Object.Instantiate(this.Otogami_Score, this.Otogami_Score_parent[0].transform.position, Quaternion.identity);
+            Image recipe_image = recipe.GetComponent<Image>();
+            recipe.transform.parent = this.Otogami_Score_parent[0].transform;
+            recipe_image.sprite = Resources.Load<Sprite>(this.recipe_image_path);
         }
         this._Result_Events.NextPhase();
     }
@@ -276,23 +266,13 @@ public class ResultController : MonoBehaviour
     {
         if (this.responce_Otogami_level == 0)
         {
-            this.Otogami_Level.text = string.Empty + this._Otogami_DATA.Otogami_Level;
-            this.Otogami_EXP.text = string.Concat(new object[]
-            {
-                this._Otogami_DATA.experience,
-                "/",
-                this._Otogami_DATA.max_experience
-            });
+            this.Otogami_Level.text = "" + this._Otogami_DATA.Otogami_Level;
+            this.Otogami_EXP.text = this._Otogami_DATA.experience + "/" + this._Otogami_DATA.max_experience;
         }
         else
         {
-            this.Otogami_Level.text = string.Empty + this.responce_Otogami_level;
-            this.Otogami_EXP.text = string.Concat(new object[]
-            {
-                this.responce_Otogami_experinece,
-                "/",
-                this.responce_Otogami_experinece_next
-            });
+            this.Otogami_Level.text = "" + this.responce_Otogami_level;
+            this.Otogami_EXP.text = this.responce_Otogami_experinece + "/" + this.responce_Otogami_experinece_next;
         }
         this.Get_Otogami_EXP.text = "+" + this.responce_Otogami_get_experinece;
         this.MAP_Button.SetActive(true);
@@ -310,7 +290,7 @@ public class ResultController : MonoBehaviour
             {
                 _slider.value = 0f;
                 level_int++;
-                level.text = string.Empty + level_int;
+                level.text = "" + level_int;
                 this._AudioSource[0].PlayOneShot(this.soundeffects[1]);
                 count++;
             }
@@ -320,8 +300,8 @@ public class ResultController : MonoBehaviour
             }
             yield return 0;
         }
-        level.text = string.Empty + level_int;
-        while (_slider.value < (float)next / (float)next_max)
+        level.text = "" + level_int;
+        while (_slider.value < (float)next / next_max)
         {
             _slider.value += 0.005f;
             if (!this._AudioSource[1].isPlaying)
@@ -332,7 +312,6 @@ public class ResultController : MonoBehaviour
         }
         yield return new WaitForSeconds(0.5f);
         this._Result_Events.NextPhase();
-        yield break;
     }
 
     private IEnumerator CountUP(int num, Text text_int)
@@ -347,7 +326,7 @@ public class ResultController : MonoBehaviour
             while (i < range)
             {
                 out_put += (int)Mathf.Pow(10f, pow) / 10;
-                text_int.text = string.Empty + UnityEngine.Random.Range((int)Mathf.Pow(10f, pow) / 10, (int)Mathf.Pow(10f, pow) - 1);
+                text_int.text = "" + UnityEngine.Random.Range((int)Mathf.Pow(10f, pow) / 10, (int)Mathf.Pow(10f, pow) - 1);
                 if (!this._AudioSource[0].isPlaying)
                 {
                     this._AudioSource[0].PlayOneShot(this.soundeffects[0]);
@@ -358,10 +337,9 @@ public class ResultController : MonoBehaviour
             pow += 1f;
             remains -= range;
         }
-        text_int.text = string.Empty + out_put;
+        text_int.text = "" + out_put;
         yield return new WaitForSeconds(0.5f);
         this._Result_Events.NextPhase();
-        yield break;
     }
 
     public void dilay(float time)
@@ -373,7 +351,6 @@ public class ResultController : MonoBehaviour
     {
         yield return new WaitForSeconds(time);
         this._Result_Events.NextPhase();
-        yield break;
     }
 
     public void stop_coroutine()

@@ -41,7 +41,7 @@ public class set_Score_data : MonoBehaviour
         this._Otogami_Score_DATA.now_select_score_id = score_ID;
         this.Otogami_score.sprite = Resources.Load<Sprite>(this._PATH_DATA.Tex_Otogami_recipe + this._Otogami_Score_DATA.monster_number[score_ID]);
         this.Score_name.text = this._Otogami_Score_DATA.recipe_name[score_ID];
-        this.My_piace.text = string.Empty + this._User_DATA.piece;
+        this.My_piace.text = "" + this._User_DATA.piece;
         this.cost_piase.text = "- " + this._Otogami_Score_DATA.cost[score_ID];
         string protect;
         if ((protect = this._Otogami_Score_DATA.protect[score_ID]) != null)
@@ -72,14 +72,7 @@ public class set_Score_data : MonoBehaviour
         }
         this.Awake_Button.SetActive(true);
         this.Sale_Button.SetActive(false);
-        this.Awake_wards.text = string.Concat(new object[]
-        {
-            "オトガミのかけらを",
-            this._Otogami_Score_DATA.cost[this.last_select_ID],
-            "個消費して\n",
-            this._Otogami_Score_DATA.recipe_name[this.last_select_ID],
-            "を演奏しますか？"
-        });
+        this.Awake_wards.text = "オトガミのかけらを" + this._Otogami_Score_DATA.cost[this.last_select_ID] + "個消費して\n" + this._Otogami_Score_DATA.recipe_name[this.last_select_ID] + "を演奏しますか？";
     }
 
     public void Sale_popup_massage()
