@@ -48,8 +48,7 @@ public class ResourceManager : MonoBehaviour
 			string otogami_no = info.monster_number;
 			if (!cache_otogami_thum.ContainsKey (otogami_no)) {
 				Debug.Log (m_path_data.Tex_Otogami_Thum + otogami_no);
-				Sprite temp = Resources.Load<Sprite> (m_path_data.Tex_Otogami_Thum + otogami_no);
-				cache_otogami_thum.Add (otogami_no, temp);
+				cache_otogami_thum.Add (otogami_no, Resources.Load<Sprite> (m_path_data.Tex_Otogami_Thum + otogami_no));
 			}
 
 		}
