@@ -51,9 +51,7 @@ public class Gauge_controller : MonoBehaviour {
             if (My_character_hp > 1.0f)
             {
                  if(dicision<3){
-                Enemy_character_hp -= 5.0f;
-                }else{
-                    My_character_hp -= 5.0f;
+                My_character_hp -= 5.0f;
                 }
             }
         

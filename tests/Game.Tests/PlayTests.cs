@@ -225,16 +225,17 @@ public class PlayTests : GameTest
     {
         S.My_Score = 790909;   // the last play's score, which the battle must not send as its own
         Main("Buttle", "Expart/sample_songe");
-        notes[6].skip = true;
+        notes[6].skip = notes[7].skip = true;
         Assert.False(cfg._GameController.Noemal.activeSelf);
         Assert.True(cfg._GameController.Buttle.activeSelf);
-        Play(() => S.My_Decision_Count.Sum() == 8);
-        // the player's 7 hits take 5 each from the enemy; the enemy's turns (every decision and every
-        // frame a note is held) take 5 each from the player, who stops at 0
-        Assert.Equal(0, S.My_Otogami_HP);
-        Assert.Equal(65, S.Enemy_Otogami_HP);
-        Assert.Equal(0f, cfg.slider_gameobj.value, 4);
-        Assert.Equal(0.36f, cfg.Skill_gauge.value, 4);
+        Play(() => S.My_Decision_Count.Sum() == 10);
+        // each of the player's decisions moves one HP by 5: the 8 hits the enemy's, the 2 misses the
+        // player's; the enemy's turns (every decision and every frame a note is held) miss and move none
+        Assert.Equal(new[] { 8, 0, 0, 0, 2 }, S.My_Decision_Count);
+        Assert.Equal(90, S.My_Otogami_HP);
+        Assert.Equal(60, S.Enemy_Otogami_HP);
+        Assert.Equal(0.6f, cfg.slider_gameobj.value, 4);
+        Assert.Equal(0.42f, cfg.Skill_gauge.value, 4);
         cfg._SkillManager.OnClickSkill();
         Assert.Equal(0, cfg.Skill_count);
         Play(() => cfg.Skill_gauge.value >= 1);
@@ -246,6 +247,15 @@ public class PlayTests : GameTest
         Assert.Equal(0, cfg._SkillManager.skill_gauge);
         Play();
         Assert.Equal(0, S.My_Score);
+        // the next battle, a poor play: 2 of 10 notes hit
+        Host.ResetAll();
+        last = 0;
+        Main("Buttle");
+        notes.Skip(2).ToList().ForEach(n => n.skip = true);
+        Play(() => S.My_Decision_Count.Sum() == 10);
+        Assert.Equal(60, S.My_Otogami_HP);
+        Assert.Equal(90, S.Enemy_Otogami_HP);
+        Assert.Equal(0.4f, cfg.slider_gameobj.value, 4);
     }
 
     [Fact]
